@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class checkForSwipe : MonoBehaviour {
+    
+	void Start () {
+	}
+	
+	void Update () {
+	}
+}
