@@ -10,7 +10,6 @@ using System.Runtime.InteropServices;
 using UnityEngine;
 using UnityEngine.Purchasing;
 using UnityEngine.UI;
-using UnityEngine.SceneManagement;
 
 using ImaginationOverflow.UniversalDeepLinking;
 
@@ -381,6 +380,8 @@ public class main_control : MonoBehaviour, IStoreListener {
 	public Dictionary<string, bool> pause_list = new Dictionary<string, bool>();
 	public Dictionary<string, int> total_pages = new Dictionary<string, int>();
 	public Queue<string> kolejka_sciagniec = new Queue<string>();
+	public Queue<przycisk> kolejka_downloadu_miniatur = new Queue<przycisk>();
+	public bool NoCurrentDownload = true;
 	public Dictionary<string, bool> sprawdz_platnosc = new Dictionary<string, bool>();
 	public Dictionary<string, float> cudanakiju_aspect = new Dictionary<string, float>();
 	public Dictionary<string, bool> readDirection = new Dictionary<string, bool>();

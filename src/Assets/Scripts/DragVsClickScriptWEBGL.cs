@@ -6,7 +6,7 @@ public class DragVsClickScriptWEBGL : MonoBehaviour
     public bool draglock;
     public GameObject viewport;
 
-    private main_controlWEBGL mc;
+    private main_control mc;
     private RectTransform rs;
     private ScrollRect sc;
     private RectTransform rt;
@@ -18,7 +18,7 @@ public class DragVsClickScriptWEBGL : MonoBehaviour
     
     void Start ()
     {
-        mc = GetComponentInParent<main_controlWEBGL>();
+        mc = GetComponentInParent<main_control>();
         rs = GetComponent<RectTransform>();
         sc = GetComponent<ScrollRect>();
         if(viewport!=null)

@@ -1,4 +1,3 @@
-using Stores;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -51,7 +50,7 @@ public class touch_controlWEBGL : MonoBehaviour
     public float speed_of_jump;
     private float old_siup;
     private bool jumppage;
-    private main_controlWEBGL mc;
+    private main_control mc;
 
     // Start is called before the first frame update
     void Start()
@@ -59,7 +58,7 @@ public class touch_controlWEBGL : MonoBehaviour
         leftklik.onClick.AddListener(klikleft);
         rightklik.onClick.AddListener(klikright);
 
-        mc = gameObject.GetComponentInParent<main_controlWEBGL>();
+        mc = gameObject.GetComponentInParent<main_control>();
 
 
 

@@ -3,11 +3,12 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine.UI;
 
-public class InfoDynksWEBGL : MonoBehaviour
+public class InfoDynks : MonoBehaviour
 {
     public Queue<string> kolejka_zakupow=new Queue<string>();
     public GameObject p1;
     public GameObject p0;
+    public GameObject p2;
     public Button b1_1;
     public Button b1_2;
     public string tt;
@@ -23,13 +24,13 @@ public class InfoDynksWEBGL : MonoBehaviour
     }
     public void Zamknij()
     {
-        gameObject.GetComponentInParent<main_controlWEBGL>().touchobstructed=false;
+        gameObject.GetComponentInParent<main_control>().touchobstructed=false;
         p0.SetActive(false);
         p1.SetActive(false);
     }
     public void Zamknij_z_bzikiem()
     {
-        gameObject.GetComponentInParent<main_controlWEBGL>().touchobstructed=false;
+        gameObject.GetComponentInParent<main_control>().touchobstructed=false;
         p0.SetActive(false);
         p1.SetActive(false);
     }
@@ -40,13 +41,13 @@ public class InfoDynksWEBGL : MonoBehaviour
     }
     public void Odlacz()
     {
-        Application.OpenURL(("https://reader.example/odlacz.php?token="+tt+"&hash="+gameObject.GetComponentInParent<main_controlWEBGL>().Md5Sum(tt)));
+        Application.OpenURL(("https://reader.example/odlacz.php?token="+tt+"&hash="+gameObject.GetComponentInParent<main_control>().Md5Sum(tt)));
         p0.SetActive(false);
         p1.SetActive(false);
     }
     public void Udalosie()
     {
-        gameObject.GetComponentInParent<main_controlWEBGL>().getBought();
+        gameObject.GetComponentInParent<main_control>().getBought();
         p0.SetActive(false);
         p1.SetActive(false);
     }
@@ -55,6 +56,17 @@ public class InfoDynksWEBGL : MonoBehaviour
         tt = token;
         p0.SetActive(true);
         p1.SetActive(true);
+    }
+    public void showUpdateBlock()
+    {
+        gameObject.SetActive(true);
+        p2.SetActive(true);
+    }
+    public void showScreenBlock()
+    {
+        gameObject.GetComponentInParent<main_control>().touchobstructed=true;
+        p0.SetActive(true);
+        p1.SetActive(false);
     }
     public void showUdalosie()
     {

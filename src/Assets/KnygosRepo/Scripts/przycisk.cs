@@ -2,13 +2,12 @@ using UnityEngine;
 using System.Collections;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
-using SimpleJSON;
 using System.IO;
 using System;
 using System.Text;
 using System.Security.Cryptography;
 
-public class przyciskWEBGL : MonoBehaviour {
+public class przycisk : MonoBehaviour {
 
     public Sprite ikonahq;
     public Sprite ikonalq;
@@ -73,11 +72,11 @@ public class przyciskWEBGL : MonoBehaviour {
     private string opis;
     private string cena;
 
-    private main_controlWEBGL mc;
+    private main_control mc;
 
     void Start()
     {
-        mc= gameObject.GetComponentInParent<main_controlWEBGL>();
+        mc= gameObject.GetComponentInParent<main_control>();
         gameObject.GetComponent<RectTransform>().localScale = new Vector3(1,1,1);
 
         BookOwned = 0;
@@ -320,7 +319,7 @@ public class przyciskWEBGL : MonoBehaviour {
 
     public void ogarnij_posiadane_sciagniete()
     {
-        main_controlWEBGL mc_l = gameObject.GetComponentInParent<main_controlWEBGL>() as main_controlWEBGL;
+        main_control mc_l = gameObject.GetComponentInParent<main_control>() as main_control;
 
         quality = "0";
         if (mc_l.ksiazki_folders.ContainsKey((object)(Application.persistentDataPath + "/bookdata/" + PlayerPrefs.GetString("LID_" + SystemInfo.deviceUniqueIdentifier + "_id", "") + '/' + artykul_id + '_' + numer + '_' + quality)))
@@ -411,19 +410,19 @@ public class przyciskWEBGL : MonoBehaviour {
     }
 
     private string tek;
-    private string numer;
+    public string numer;
     private string quality;
 
     public void BannerJump()
     {
-        gameObject.GetComponentInParent<main_controlWEBGL>().jump(1, link_do_wejscia, artykul_id, numer);
+        gameObject.GetComponentInParent<main_control>().jump(1, link_do_wejscia, artykul_id, numer);
     }
 
     public void Jump(bool ignore)
     {
         if (panel == 1)
         {
-            gameObject.GetComponentInParent<main_controlWEBGL>().jump(1, link_do_wejscia, artykul_id, numer);
+            gameObject.GetComponentInParent<main_control>().jump(1, link_do_wejscia, artykul_id, numer);
         }else if (panel == 2)
         {
             ogarnij_posiadane_sciagniete();
@@ -442,7 +441,7 @@ public class przyciskWEBGL : MonoBehaviour {
                 }
                 else
                 {
-                    gameObject.GetComponentInParent<main_controlWEBGL>().jump(2, link_do_wejscia, artykul_id, numer, quality2);
+                    gameObject.GetComponentInParent<main_control>().jump(2, link_do_wejscia, artykul_id, numer, quality2);
                 }
             }
         }
@@ -497,7 +496,7 @@ public class przyciskWEBGL : MonoBehaviour {
         if (System.IO.Directory.Exists(Application.persistentDataPath + "/bookdata/" + PlayerPrefs.GetString("LID_" + SystemInfo.deviceUniqueIdentifier + "_id", "") + '/' + artykul_id + '_' + numer + '_' + "0"))
         {
             string fold = artykul_id + '_' + numer + '_' + "0";
-            main_controlWEBGL mc = gameObject.GetComponentInParent<main_controlWEBGL>() as main_controlWEBGL;
+            main_control mc = gameObject.GetComponentInParent<main_control>() as main_control;
             StartCoroutine(mc.checkForValidFiles(fold, false));
             if (mc.ksiazki_folders[(object)(Application.persistentDataPath + "/bookdata/" + PlayerPrefs.GetString("LID_" + SystemInfo.deviceUniqueIdentifier + "_id", "") + '/' + fold)] != null)
             {
@@ -532,7 +531,7 @@ public class przyciskWEBGL : MonoBehaviour {
             if (System.IO.Directory.Exists(Application.persistentDataPath + "/bookdata/" + PlayerPrefs.GetString("LID_" + SystemInfo.deviceUniqueIdentifier + "_id", "") + '/' + artykul_id + '_' + numer + '_' + "1"))
             {
                 string fold = artykul_id + '_' + numer + '_' + "1";
-                main_controlWEBGL mc = gameObject.GetComponentInParent<main_controlWEBGL>() as main_controlWEBGL;
+                main_control mc = gameObject.GetComponentInParent<main_control>() as main_control;
                 StartCoroutine(mc.checkForValidFiles(fold, false));
                 if (mc.ksiazki_folders[(object)(Application.persistentDataPath + "/bookdata/" + PlayerPrefs.GetString("LID_" + SystemInfo.deviceUniqueIdentifier + "_id", "") + '/' + fold)] != null)
                 {
@@ -546,7 +545,7 @@ public class przyciskWEBGL : MonoBehaviour {
             if (System.IO.Directory.Exists(Application.persistentDataPath + "/bookdata/" + PlayerPrefs.GetString("LID_" + SystemInfo.deviceUniqueIdentifier + "_id", "") + '/' + artykul_id + '_' + numer + '_' + "2"))
             {
                 string fold = artykul_id + '_' + numer + '_' + "2";
-                main_controlWEBGL mc = gameObject.GetComponentInParent<main_controlWEBGL>() as main_controlWEBGL;
+                main_control mc = gameObject.GetComponentInParent<main_control>() as main_control;
                 StartCoroutine(mc.checkForValidFiles(fold, false));
                 if (mc.ksiazki_folders[(object)(Application.persistentDataPath + "/bookdata/" + PlayerPrefs.GetString("LID_" + SystemInfo.deviceUniqueIdentifier + "_id", "") + '/' + fold)] != null)
                 {
@@ -585,6 +584,16 @@ public class przyciskWEBGL : MonoBehaviour {
 
         return hashString.PadLeft(32, '0');
     } //Md5Sum
+
+    public void blurImage()
+    {
+        okladka.color = new Color(0.5f, 0.5f, 0.5f, 1);
+    }
+
+    public void UnblurImage()
+    {
+        okladka.color = Color.white;
+    }
 
     public void setIkona(int i)
     {
