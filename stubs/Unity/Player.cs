@@ -149,7 +149,11 @@ namespace UnityEngine.StandIn
             while (!quit)
             {
                 var started = DateTime.UtcNow;
-                if (console.Idle && lines.TryDequeue(out var line)) console.Execute(line);
+                if (frame > 0 && console.Idle && lines.TryDequeue(out var line))
+                {
+                    try { console.Execute(line); }
+                    catch (Exception e) { Console.WriteLine("? " + e.Message); }
+                }
                 console.Tick();
                 Frame();
                 var left = TimeSpan.FromSeconds(0.02) - (DateTime.UtcNow - started);
