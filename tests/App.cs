@@ -12,15 +12,27 @@ using Xunit;
 public class App : IDisposable
 {
     public readonly TouchConsole console = new TouchConsole();
+    public readonly ReaderServer server;
+    readonly int port;
     public readonly string dataPath = Path.Combine(Path.GetTempPath(), "reader-test-" + Guid.NewGuid().ToString("N"));
     public main_control mc;
+    public readonly StringWriter output = new StringWriter();
+    readonly TextWriter console0 = Console.Out;
 
     public App()
     {
         Settings.DataPath = dataPath;
         Settings.DeviceId = "test-device";
+        Console.SetOut(output);
         Settings.ScreenWidth = 720;
         Settings.ScreenHeight = 1280;
+        var free = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+        free.Start();
+        port = ((System.Net.IPEndPoint)free.LocalEndpoint).Port;
+        free.Stop();
+        Settings.ServerUrl = "http://127.0.0.1:" + port;
+        server = NewServer();
+        server.Start();
         Start();
     }
 
@@ -32,17 +44,41 @@ public class App : IDisposable
         Player.Frames(2);
     }
 
+    public ReaderServer NewServer() => new ReaderServer(Path.Combine(AppContext.BaseDirectory, "data"), port);
+
     public string Do(string command) => console.Do(command);
+
+    // Steps frames until the condition holds (at most ten seconds of the app's time).
+    public void Until(Func<bool> condition)
+    {
+        for (int i = 0; i < 500 && !condition(); i++) Player.Frame();
+        Assert.True(condition());
+    }
+
+    public void LogIn(string login = "anna", string password = "tajne1")
+    {
+        if (Shown("zamknij_info")) Do("click zamknij_info");
+        Do("type login " + login);
+        Do("type haslo " + password);
+        Do("click zaloguj");
+        Player.Frames(5);
+    }
+
+    public GameObject Cover(string title) => Player.Objects.FirstOrDefault(g => g.name == "okladka_przycisk(Clone)" && g.activeInHierarchy && g.GetComponent<przycisk>().tekst.text == title);
 
     public GameObject Active(string name) => Player.Objects.FirstOrDefault(g => g.name == name && g.activeInHierarchy);
 
     public bool Shown(string name) => Active(name) != null;
+
+    public bool Printed(string line) => output.ToString().Split(Environment.NewLine).Contains(line);
 
     public string Text(string name) => Active(name)?.GetComponentInChildren<Text>().text;
 
     public void Dispose()
     {
         Player.Reset();
+        server.Stop();
+        Console.SetOut(console0);
         try { Directory.Delete(dataPath, true); } catch (IOException) { }
     }
 }

@@ -239,7 +239,7 @@ public class ReaderServer
         using var aes = Aes.Create();
         aes.Key = SHA256.HashData(Encoding.ASCII.GetBytes(key)).Take(16).ToArray();
         var head = aes.EncryptCbc(plain.AsSpan(0, Math.Min(plain.Length, 65536)), new byte[16]);
-        return head.Concat(plain.Skip(65536)).ToArray();
+        return plain.Length <= 65536 ? head : head.Concat(plain[65536..]).ToArray();
     }
 
     string Salt(string hash, int q, Account account) => q == 0 ? hash : Md5(Md5("TURBO SALT " + account.id) + hash);
@@ -247,7 +247,7 @@ public class ReaderServer
     string PageHash(byte[] served, int q, Account account) => Salt(Hex(MD5.HashData(served)), q, account);
 
     string FileHash(byte[] served, int q, Account account) =>
-        Salt(served.Length <= 4096 ? "nope" : Hex(MD5.HashData(served.Take(2048).Concat(served.Skip(served.Length - 2048)).ToArray())), q, account);
+        Salt(served.Length <= 4096 ? "nope" : Hex(MD5.HashData(served[..2048].Concat(served[^2048..]).ToArray())), q, account);
 
     string FolderHash(Issue i, int q, Account account) => Md5(string.Concat(Files(i, q).Select(f => FileHash(Served(i, q, f, account), q, account))));
 

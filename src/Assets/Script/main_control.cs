@@ -347,7 +347,7 @@ public class main_control : MonoBehaviour, IStoreListener {
 	public int ap = 0;
 	public int lp = 0;
 	public CanvasScaler cs;
-	List<string> Pages;
+	List<string> Pages = new List<string>();
 	bool download_clean;
 	bool D1D2isRunning = false;
 
@@ -1430,10 +1430,10 @@ public class main_control : MonoBehaviour, IStoreListener {
 		obiekty[24].SetActive(false);
 
 		float skala = PlayerPrefs.GetFloat("skala", 2);
-		float dlugoscswipe = PlayerPrefs.GetFloat("dlugoscswipe", skala * 30 / 2.4f);
+		float dlugoscswipe = PlayerPrefs.GetFloat("dlugoscSwipe", skala * 30 / 2.4f);
 		PlayerPrefs.DeleteAll();
 		PlayerPrefs.SetFloat("skala", skala);
-		PlayerPrefs.SetFloat("dlugoscswipe", dlugoscswipe);
+		PlayerPrefs.SetFloat("dlugoscSwipe", dlugoscswipe);
 		displayLoginBox();
 	}
 
@@ -3098,6 +3098,10 @@ public class main_control : MonoBehaviour, IStoreListener {
 			if (przyciski[10].gameObject.activeSelf) {
 				przyciski[10].gameObject.SetActive(false);
 			}
+		}
+		if (!are_we_offline && NoCurrentDownload && kolejka_downloadu_miniatur.Count > 0) {
+			NoCurrentDownload = false;
+			StartCoroutine(kolejka_downloadu_miniatur.Dequeue().getImage());
 		}
 		if (!wait_for_finish_buyBook) {
 			if (kolejka_sciagniec.Count > 0 && download_clean) {
