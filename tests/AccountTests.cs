@@ -99,3 +99,38 @@ public class MenuTests
         Assert.True(app.Shown("zaloguj"));
     }
 }
+
+public class AnswerCheckTests
+{
+    // A server that answers every request with one fixed text, to feed the client answers the real one never gives.
+    static void AnswerWith(App app, Func<string, string> answer)
+    {
+        app.server.Stop();
+        var fake = new System.Net.HttpListener();
+        fake.Prefixes.Add(Settings.ServerUrl + "/");
+        fake.Start();
+        new System.Threading.Thread(() =>
+        {
+            var ctx = fake.GetContext();
+            var body = System.Text.Encoding.UTF8.GetBytes(answer("login"));
+            ctx.Response.OutputStream.Write(body);
+            ctx.Response.Close();
+            fake.Close();
+        }) { IsBackground = true }.Start();
+    }
+
+    [Theory]
+    [InlineData("wrong-h", "Błąd zapytania.")]
+    [InlineData("zero-time", "Błędny czas odpowiedzi.")]
+    [InlineData("wrong-h2", "Błąd weryfikacji.")]
+    public void AnAnswerFailingItsChecksIsRefused(string fault, string message)
+    {
+        using var app = new App();
+        string t = fault == "zero-time" ? "0" : "1700000000";
+        AnswerWith(app, word => string.Join("[l1]", fault == "wrong-h" ? "x" : app.mc.Md5Sum(word + " " + t), t, "1",
+            "Anna[l2]1001", fault == "wrong-h2" ? "x" : app.mc.Md5Sum(word + " " + t + " 1"), "0.00"));
+        app.LogIn();
+        Assert.Equal(message, app.Text("komunikat"));
+        Assert.True(app.Shown("zaloguj"));
+    }
+}

@@ -19,8 +19,11 @@ public class App : IDisposable
     public readonly StringWriter output = new StringWriter();
     readonly TextWriter console0 = Console.Out;
 
-    public App()
+    readonly string data;
+
+    public App(string data = null)
     {
+        this.data = data ?? Path.Combine(AppContext.BaseDirectory, "data");
         Settings.DataPath = dataPath;
         Settings.DeviceId = "test-device";
         Console.SetOut(output);
@@ -44,7 +47,7 @@ public class App : IDisposable
         Player.Frames(2);
     }
 
-    public ReaderServer NewServer() => new ReaderServer(Path.Combine(AppContext.BaseDirectory, "data"), port);
+    public ReaderServer NewServer() => new ReaderServer(data, port);
 
     public string Do(string command) => console.Do(command);
 
