@@ -220,7 +220,7 @@ public static class Scene
         touch.g_right = o[45];
         o[9] = Node("suwak", o[7]);
         touch.ss = o[9].AddComponent<Slider>();
-        o[11] = Node("licznik", o[7]);
+        o[11] = Node("licznik", o[7], false);
         Label("licznik_tekst", o[11], "");
         touch.leftklik = Press("w_lewo", o[7], "<");
         touch.rightklik = Press("w_prawo", o[7], ">");

@@ -67,6 +67,19 @@ public class App : IDisposable
         Player.Frames(5);
     }
 
+    public void OpenIssue(string title, string issue)
+    {
+        Until(() => Cover(title) != null);
+        Do("click " + title);
+        Until(() => Cover(issue) != null);
+        Do("click " + issue);
+        Until(() => Shown("ksiazka"));
+    }
+
+    public string[] Pages(string folder) => Directory.Exists(Path.Combine(dataPath, "bookdata", "1001", folder)) ? Directory.GetFiles(Path.Combine(dataPath, "bookdata", "1001", folder)) : new string[0];
+
+    public string Sprite(string name) => Active(name)?.GetComponent<Image>().sprite.name;
+
     public GameObject Cover(string title) => Player.Objects.FirstOrDefault(g => g.name == "okladka_przycisk(Clone)" && g.activeInHierarchy && g.GetComponent<przycisk>().tekst.text == title);
 
     public GameObject Active(string name) => Player.Objects.FirstOrDefault(g => g.name == name && g.activeInHierarchy);

@@ -1571,7 +1571,7 @@ public class main_control : MonoBehaviour, IStoreListener {
 		    int ll = PlayerPrefs.GetInt("Last_read_page_" + PlayerPrefs.GetString("LID_" + SystemInfo.deviceUniqueIdentifier + "_id", "") + "_" + whatAreWereading, 0);
 		    PlayerPrefs.SetInt("Last_read_page_" + PlayerPrefs.GetString("LID_" + SystemInfo.deviceUniqueIdentifier + "_id", "") + "_" + whatAreWereading, k);
 		string[] tate = Pages.ToArray();
-		int dlugosckesha = 4;
+		int dlugosckesha = Math.Min(4, (tate.Length - 1) / 2);
 		Sprite[] tmp = new Sprite[(dlugosckesha*2) + 1];
 		float[] tm1 = new float[(dlugosckesha*2) + 1];
 		int[] tm2 = new int[(dlugosckesha*2) + 1];
@@ -1807,7 +1807,7 @@ public class main_control : MonoBehaviour, IStoreListener {
 						string tw1 = "";
 						string tw2 = "";
 						string tw3 = "";
-						foreach (var file in Directory.GetFiles(folder))
+						foreach (var file in Directory.GetFiles(folder).OrderBy(n => n))
 						{
 							tw1 = CalculateMD5(file);
 							if (!folder.Replace("\\", "/").EndsWith("_0")) {
@@ -1882,7 +1882,7 @@ public class main_control : MonoBehaviour, IStoreListener {
 				}
 				if (nie) {
 					string tw3 = "";
-					foreach (var file in Directory.GetFiles(path))
+					foreach (var file in Directory.GetFiles(path).OrderBy(n => n))
 					{
 						tw1 = CalculateMD5(file);
 						if (!path.EndsWith("_0")) {
@@ -1928,7 +1928,7 @@ public class main_control : MonoBehaviour, IStoreListener {
 					string pagename = Md5Sum(Version + folder1);
 					if (!downloadList.ContainsKey(folder1)) {
 						if (!File.Exists(Application.persistentDataPath + "/" + pagename + ".d1") || !File.Exists(Application.persistentDataPath + "/" + pagename + ".d2")) {
-							foreach (var file in Directory.GetFiles(folder1))
+							foreach (var file in Directory.GetFiles(folder1).OrderBy(n => n))
 							{
 								tw1 = CalculateMD5(file);
 								if (!n_thr.Equals("0")) {
@@ -2018,7 +2018,7 @@ public class main_control : MonoBehaviour, IStoreListener {
 			if (!downloadList.ContainsKey(folder)) {
 				if (!File.Exists(Application.persistentDataPath + "/" + pagename + ".d1") || !File.Exists(Application.persistentDataPath + "/" + pagename + ".d2")) {
 					string[] sorted = Directory.GetFiles(path);
-					sorted.OrderBy(n => n);
+					sorted = sorted.OrderBy(n => n).ToArray();
 					foreach (var file in sorted)
 					{
 						tw1 = CalculateMD5(file);
@@ -2070,7 +2070,7 @@ public class main_control : MonoBehaviour, IStoreListener {
 					if (!downloadList.ContainsKey(folder1)) {
 						if (!File.Exists(Application.persistentDataPath + "/" + pagename + ".d1") || !File.Exists(Application.persistentDataPath + "/" + pagename + ".d2")) {
 							string[] sorted = Directory.GetFiles(folder1);
-							sorted.OrderBy(n => n);
+							sorted = sorted.OrderBy(n => n).ToArray();
 							foreach (var file in sorted)
 							{
 								tw1 = CalculateMD5(file);
@@ -2403,7 +2403,7 @@ public class main_control : MonoBehaviour, IStoreListener {
 			przyciski[5].gameObject.SetActive(true);
 			Pages = new List<string>();
 			string[] sorted = Directory.GetFiles(Application.persistentDataPath + "/bookdata/" + PlayerPrefs.GetString("LID_" + SystemInfo.deviceUniqueIdentifier + "_id", "") + "/" + a);
-			sorted.OrderBy(n => n);
+			sorted = sorted.OrderBy(n => n).ToArray();
 			foreach (string file in sorted) {
 				Pages.Add(file.Replace('\\', '/'));
 			}

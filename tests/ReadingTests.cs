@@ -1,0 +1,175 @@
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.StandIn;
+using Xunit;
+
+public class DownloadTests
+{
+    [Fact]
+    public void TheDemoDownloadsWithProgressPausesResumesAndEndsWithTheReadButton()
+    {
+        using var app = new App();
+        app.LogIn();
+        app.OpenIssue("Evratia Magazyn", "Evratia Magazyn #1");
+        app.Do("click pobierz_demo");
+        Assert.Equal("POBIERAM DEMO", app.Text("pobierz_demo_pobieram"));
+        Assert.True(app.Shown("pobierz_demo_pasek") && app.Shown("anuluj_download"));
+        app.Do("click pobierz_demo");
+        Assert.Equal("PAUZA", app.Text("pobierz_demo_pobieram"));
+        Player.Frames(20);
+        Assert.Empty(app.Pages("7_101_0"));
+        app.Do("click pobierz_demo");
+        app.Until(() => app.Shown("czytaj_demo"));
+        Assert.Equal(2, app.Pages("7_101_0").Length);
+        Assert.True(app.Shown("usun_demo") && !app.Shown("pobierz_demo") && !app.Shown("anuluj_download"));
+        Assert.Empty(Player.exceptions);
+    }
+
+    [Fact]
+    public void CancelRemovesTheDownload()
+    {
+        using var app = new App();
+        app.LogIn();
+        app.OpenIssue("Evratia Magazyn", "Evratia Magazyn #1");
+        app.Do("click pobierz_demo");
+        app.Do("click anuluj_download");
+        Player.Frames(20);
+        Assert.False(Directory.Exists(Path.Combine(app.dataPath, "bookdata", "1001", "7_101_0")));
+        Assert.False(app.Shown("czytaj_demo"));
+    }
+
+    [Fact]
+    public void AnUnfinishedDownloadResumesAfterTheNextLogin()
+    {
+        using var app = new App();
+        app.LogIn();
+        app.OpenIssue("Evratia Magazyn", "Evratia Magazyn #1");
+        app.Do("click pobierz_demo");
+        app.Until(() => app.Pages("7_101_0").Length == 1);
+        app.Start();
+        app.Until(() => app.Pages("7_101_0").Length == 2);
+        app.Until(() => !File.Exists(Path.Combine(app.dataPath, "bookdata", "1001", "7_101_0.dwnl")));
+        Assert.Empty(Player.exceptions);
+    }
+
+    [Fact]
+    public void AnOwnedIssueDownloadsLqAndDeletingRemovesItsFilesAndReadButtons()
+    {
+        using var app = new App();
+        app.server.Pay("anna", "101");
+        app.LogIn();
+        app.OpenIssue("Evratia Magazyn", "Evratia Magazyn #1");
+        Assert.True(app.Shown("pobierz_LQ") && app.Shown("pobierz_hq") && app.Shown("czytaj_online"));
+        app.Do("click pobierz_LQ");
+        app.Until(() => app.Shown("czytaj_lq"));
+        Assert.Equal(4, app.Pages("7_101_1").Length);
+        app.Do("click usun");
+        Assert.Empty(app.Pages("7_101_1"));
+        Assert.False(app.Shown("czytaj_lq"));
+        Assert.True(app.Shown("pobierz_LQ"));
+        Assert.Empty(Player.exceptions);
+    }
+
+    [Fact]
+    public void DeletingTheDemoRemovesItsFiles()
+    {
+        using var app = new App();
+        app.LogIn();
+        app.OpenIssue("Evratia Magazyn", "Evratia Magazyn #1");
+        app.Do("click pobierz_demo");
+        app.Until(() => app.Shown("czytaj_demo"));
+        app.Do("click usun_demo");
+        Assert.Empty(app.Pages("7_101_0"));
+        Assert.True(app.Shown("pobierz_demo") && !app.Shown("czytaj_demo"));
+    }
+}
+
+public class ReaderTests
+{
+    static App Reading(string title, string issue, string nr, string read = "czytaj_demo", string download = "pobierz_demo")
+    {
+        var app = new App();
+        app.server.Pay("anna", nr);
+        app.LogIn();
+        app.OpenIssue(title, issue);
+        app.Do("click " + download);
+        app.Until(() => app.Shown(read));
+        app.Do("click " + read);
+        app.Until(() => app.Shown("czytnik") && app.Sprite("strona") != "1x1");
+        return app;
+    }
+
+    [Fact]
+    public void ADownloadedIssueShowsItsDecryptedPagesAndRemembersTheLastOne()
+    {
+        using var app = Reading("Evratia Magazyn", "Evratia Magazyn #1", "0");
+        Assert.Equal("140x200", app.Sprite("strona"));
+        app.Do("slide suwak 1");
+        app.Until(() => app.Text("licznik") == "2 / 2");
+        Assert.Equal("80x114", app.Sprite("strona"));
+        app.Start();
+        app.Until(() => app.Cover("Evratia Magazyn") != null);
+        app.Do("click Evratia Magazyn");
+        app.Until(() => app.Cover("Evratia Magazyn #1") != null);
+        app.Do("hold Evratia Magazyn #1");
+        Assert.True(app.Shown("czytaj_demo"));
+        app.Do("click zamknij");
+        app.Do("click Evratia Magazyn #1");
+        app.Until(() => app.Text("licznik") == "2 / 2");
+        Assert.Empty(Player.exceptions);
+    }
+
+    [Fact]
+    public void ArrowsSwipeAndPinchTurnAndZoomPages()
+    {
+        using var app = Reading("Evratia Magazyn", "Evratia Wydanie Specjalne #1", "102", "czytaj_lq", "pobierz_LQ");
+        app.Do("click w_prawo");
+        app.Until(() => app.Text("licznik") == "2 / 6");
+        app.Do("swipe -400");
+        app.Until(() => app.Text("licznik") == "3 / 6");
+        app.Do("click w_lewo");
+        app.Until(() => app.Text("licznik") == "2 / 6");
+        app.Do("pinch 200");
+        Assert.True(app.mc.GetComponentInChildren<touch_control>().skala2 > 1);
+        Assert.Empty(Player.exceptions);
+    }
+
+    [Fact]
+    public void AWideScreenShowsTwoPagesSideBySide()
+    {
+        using var app = Reading("Evratia Magazyn", "Evratia Wydanie Specjalne #1", "102", "czytaj_lq", "pobierz_LQ");
+        app.Do("screen 1280 720");
+        app.Do("slide suwak 3");
+        app.Until(() => app.Shown("strona_pierwsza") && app.Shown("strona_druga"));
+        Assert.False(app.Shown("strona"));
+        Assert.Equal("4 / 6", app.Text("licznik"));
+        Assert.Empty(Player.exceptions);
+    }
+
+    [Fact]
+    public void ARightToLeftIssueTurnsTheOtherWay()
+    {
+        using var app = Reading("Manga Evratia", "Manga Evratia #1", "0");
+        Assert.Equal(UnityEngine.UI.Slider.Direction.RightToLeft, app.Active("suwak").GetComponent<UnityEngine.UI.Slider>().direction);
+        app.Do("click w_lewo");
+        app.Until(() => app.Text("licznik") == "2 / 2");
+        Assert.Empty(Player.exceptions);
+    }
+
+    [Fact]
+    public void AnOwnedIssueReadsOnlineThumbnailFirstThenTheDecryptedPage()
+    {
+        using var app = new App();
+        app.server.Pay("anna", "101");
+        app.LogIn();
+        app.OpenIssue("Evratia Magazyn", "Evratia Magazyn #1");
+        app.Do("click czytaj_online");
+        app.Until(() => app.Sprite("strona") == "10x14");
+        app.Until(() => app.Sprite("strona") == "140x200");
+        app.Do("click w_prawo");
+        app.Until(() => app.Text("licznik") == "2 / 4" && app.Sprite("strona") == "80x114");
+        Assert.Empty(app.Pages("7_101_1"));
+        Assert.Empty(Player.exceptions);
+    }
+}
