@@ -78,7 +78,8 @@ namespace UnityEngine.StandIn
             Console.Error.WriteLine(e);
         }
 
-        static void StartPending()
+        // Unity starts newly active components before the frame's input is handled, so the console calls this too.
+        internal static void StartPending()
         {
             foreach (var mb in Live())
                 if (!mb.started && !mb.destroyed && mb.gameObject.activeInHierarchy) { mb.started = true; Call(mb, "Start"); }

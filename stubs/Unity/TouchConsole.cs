@@ -36,6 +36,7 @@ namespace UnityEngine.StandIn
             var words = line.Trim().Split(' ', 2);
             string rest = words.Length > 1 ? words[1] : "";
             string[] args = rest.Split(' ');
+            Player.StartPending();
             Input.mousePosition = new Vector3(Input.mousePosition.x + 1, Screen.height / 2f, 0);
             switch (words[0])
             {

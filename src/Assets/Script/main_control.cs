@@ -288,7 +288,7 @@ public class main_control : MonoBehaviour, IStoreListener {
 		builder.AddProduct("YR00499", ProductType.Consumable);
 		builder.AddProduct("YR00899", ProductType.Consumable);
 		builder.AddProduct("YR01399", ProductType.Consumable);
-		builder.AddProduct("YR01999", ProductType.Consumable);
+		builder.AddProduct("YR01899", ProductType.Consumable);
 		builder.AddProduct("YR02399", ProductType.Consumable);
 		builder.AddProduct("YR02799", ProductType.Consumable);
 		builder.AddProduct("YR03299", ProductType.Consumable);
