@@ -19,11 +19,22 @@ public class App : IDisposable
     public readonly StringWriter output = new StringWriter();
     readonly TextWriter console0 = Console.Out;
 
-    readonly string data;
+    public readonly string data;
 
-    public App(string data = null)
+    // copyData: the server answers from a copy of its data folder, which the test may change.
+    public App(bool copyData = false)
     {
-        this.data = data ?? Path.Combine(AppContext.BaseDirectory, "data");
+        data = Path.Combine(AppContext.BaseDirectory, "data");
+        if (copyData)
+        {
+            var copy = dataPath + "-server";
+            foreach (var f in Directory.GetFiles(data, "*", SearchOption.AllDirectories))
+            {
+                Directory.CreateDirectory(Path.GetDirectoryName(copy + f.Substring(data.Length)));
+                File.Copy(f, copy + f.Substring(data.Length));
+            }
+            data = copy;
+        }
         Settings.DataPath = dataPath;
         Settings.DeviceId = "test-device";
         Console.SetOut(output);
@@ -40,11 +51,11 @@ public class App : IDisposable
     }
 
     // Builds the scene anew over the same data folder, as a restart of the app does.
-    public void Start()
+    public void Start(int frames = 2)
     {
         Player.Reset();
         mc = Scene.Build().GetComponent<main_control>();
-        Player.Frames(2);
+        Player.Frames(frames);
     }
 
     public ReaderServer NewServer() => new ReaderServer(data, port);
@@ -96,5 +107,6 @@ public class App : IDisposable
         server.Stop();
         Console.SetOut(console0);
         try { Directory.Delete(dataPath, true); } catch (IOException) { }
+        if (data.StartsWith(dataPath)) Directory.Delete(data, true);
     }
 }

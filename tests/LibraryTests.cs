@@ -79,22 +79,14 @@ public class CoverRetryTests
     [Fact]
     public void ACoverThatFailedToLoadIsFetchedAgain()
     {
-        var data = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "reader-data-" + System.Guid.NewGuid().ToString("N"));
-        foreach (var f in System.IO.Directory.GetFiles(System.IO.Path.Combine(System.AppContext.BaseDirectory, "data"), "*", System.IO.SearchOption.AllDirectories))
-        {
-            var to = data + f.Substring(System.IO.Path.Combine(System.AppContext.BaseDirectory, "data").Length);
-            System.IO.Directory.CreateDirectory(System.IO.Path.GetDirectoryName(to));
-            System.IO.File.Copy(f, to);
-        }
-        var cover = System.IO.Path.Combine(data, "covers", "tytul8.png");
+        using var app = new App(copyData: true);
+        var cover = System.IO.Path.Combine(app.data, "covers", "tytul8.png");
         var bytes = System.IO.File.ReadAllBytes(cover);
         System.IO.File.Delete(cover);
-        using var app = new App(data);
         app.LogIn();
         Player.Frames(10);
         Assert.Equal("1x1", app.Cover("Manga Evratia").GetComponent<przycisk>().okladka.sprite.name);
         System.IO.File.WriteAllBytes(cover, bytes);
         app.Until(() => app.Cover("Manga Evratia").GetComponent<przycisk>().okladka.sprite.name == "60x86");
-        System.IO.Directory.Delete(data, true);
     }
 }

@@ -85,6 +85,47 @@ public class DownloadTests
     }
 }
 
+public class FileCheckTests
+{
+    [Fact]
+    public void APageWithAWrongHashIsFetchedAgainOnceTheServerServesItRight()
+    {
+        using var app = new App(copyData: true);
+        app.LogIn();
+        app.OpenIssue("Evratia Magazyn", "Evratia Magazyn #1");
+        app.Do("click pobierz_demo");
+        var page = Path.Combine(app.data, "pages", "101", "02.png");
+        var bytes = File.ReadAllBytes(page);
+        File.Copy(Path.Combine(app.data, "pages", "101", "03.png"), page, true);
+        app.Until(() => app.Shown("offline"));
+        Assert.Single(app.Pages("7_101_0"));
+        File.WriteAllBytes(page, bytes);
+        app.Do("click offline");
+        app.Until(() => app.Shown("czytaj_demo"));
+        Assert.Equal(2, app.Pages("7_101_0").Length);
+    }
+
+    [Fact]
+    public void ADownloadedFileThatNoLongerMatchesIsDeletedAndItsReadButtonGone()
+    {
+        using var app = new App();
+        app.LogIn();
+        app.OpenIssue("Evratia Magazyn", "Evratia Magazyn #1");
+        app.Do("click pobierz_demo");
+        app.Until(() => app.Shown("czytaj_demo"));
+        var page = app.Pages("7_101_0").OrderBy(p => p).Last();
+        var bytes = File.ReadAllBytes(page);
+        bytes[10] ^= 0xFF;
+        File.WriteAllBytes(page, bytes);
+        app.Start();
+        app.OpenIssue("Evratia Magazyn", "Evratia Magazyn #1");
+        app.Until(() => !File.Exists(page));
+        Player.Frames(5);
+        Assert.False(app.Shown("czytaj_demo"));
+        Assert.True(app.Shown("pobierz_demo"));
+    }
+}
+
 public class ReaderTests
 {
     static App Reading(string title, string issue, string nr, string read = "czytaj_demo", string download = "pobierz_demo")

@@ -17,4 +17,18 @@ public class StartTests
         Assert.True(app.Shown("zaloguj"));
         Assert.Empty(Player.exceptions);
     }
+
+    [Fact]
+    public void DownloadedFoldersAreScannedBehindTheBusyOverlayAtStart()
+    {
+        using var app = new App();
+        var folder = System.IO.Path.Combine(app.dataPath, "bookdata", "1001", "7_101_0");
+        System.IO.Directory.CreateDirectory(folder);
+        System.IO.File.WriteAllBytes(System.IO.Path.Combine(folder, "01.png"), new byte[5000]);
+        app.Start(1);
+        Assert.True(app.Shown("zajety") && app.Shown("skanowanie"));
+        Player.Frames(2);
+        Assert.False(app.Shown("zajety") || app.Shown("skanowanie"));
+        Assert.Single(System.IO.Directory.GetFiles(app.dataPath, "*.d1"));
+    }
 }
