@@ -23,6 +23,10 @@ public class DownloadTests
         app.Until(() => app.Shown("czytaj_demo"));
         Assert.Equal(2, app.Pages("7_101_0").Length);
         Assert.True(app.Shown("usun_demo") && !app.Shown("pobierz_demo") && !app.Shown("anuluj_download"));
+        app.Do("click zamknij");
+        app.Do("click uzytkownik");
+        app.Do("click pobrane");
+        app.Until(() => app.Cover("Evratia Magazyn #1") != null && app.Cover("Evratia Wydanie Specjalne #1") == null);
         Assert.Empty(Player.exceptions);
     }
 
