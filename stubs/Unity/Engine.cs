@@ -177,8 +177,6 @@ namespace UnityEngine
         public Quaternion rotation;
 
         public Transform parent => parentTransform;
-        public int childCount => children.Count;
-        public Transform GetChild(int i) => children[i];
 
         public void SetParent(Transform p)
         {

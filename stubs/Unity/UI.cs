@@ -15,7 +15,6 @@ namespace UnityEngine.Events
     {
         readonly List<UnityAction> listeners = new List<UnityAction>();
         public void AddListener(UnityAction a) => listeners.Add(a);
-        public void RemoveListener(UnityAction a) => listeners.Remove(a);
         public void Invoke() { foreach (var a in listeners.ToArray()) a(); }
     }
 
@@ -23,7 +22,6 @@ namespace UnityEngine.Events
     {
         readonly List<UnityAction<T>> listeners = new List<UnityAction<T>>();
         public void AddListener(UnityAction<T> a) => listeners.Add(a);
-        public void RemoveListener(UnityAction<T> a) => listeners.Remove(a);
         public void Invoke(T arg) { foreach (var a in listeners.ToArray()) a(arg); }
     }
 }
