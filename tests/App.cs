@@ -60,7 +60,7 @@ public class App : IDisposable
 
     public ReaderServer NewServer() => new ReaderServer(data, port);
 
-    public string Do(string command) => console.Do(command);
+    public void Do(string command) => console.Do(command);
 
     // Steps frames until the condition holds (at most ten seconds of the app's time).
     public void Until(Func<bool> condition)
@@ -78,11 +78,17 @@ public class App : IDisposable
         Player.Frames(5);
     }
 
-    public void OpenIssue(string title, string issue)
+    // Taps a title on the home list and waits for one of its issues.
+    public void OpenTitle(string title, string issue)
     {
         Until(() => Cover(title) != null);
         Do("click " + title);
         Until(() => Cover(issue) != null);
+    }
+
+    public void OpenIssue(string title, string issue)
+    {
+        OpenTitle(title, issue);
         Do("click " + issue);
         Until(() => Shown("ksiazka"));
     }

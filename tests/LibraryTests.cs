@@ -40,12 +40,10 @@ public class HomeTests
     {
         using var app = new App();
         app.LogIn();
-        app.Do("click Manga Evratia");
-        app.Until(() => app.Cover("Manga Evratia #1") != null);
+        app.OpenTitle("Manga Evratia", "Manga Evratia #1");
         Assert.Null(app.Cover("Evratia Magazyn #1"));
         app.Do("click wstecz");
-        app.Do("click Evratia Magazyn");
-        app.Until(() => app.Cover("Evratia Wydanie Specjalne #1") != null);
+        app.OpenTitle("Evratia Magazyn", "Evratia Wydanie Specjalne #1");
         var headers = Player.Objects.Where(g => g.name == "naglowek(Clone)" && g.activeInHierarchy).Select(g => g.GetComponentInChildren<Text>().text);
         Assert.Equal(new[] { "EVRATIA MAGAZYN", "EVRATIA WYDANIE SPECJALNE" }, headers);
         app.Until(() => CoverSprite(app.Cover("Evratia Magazyn #1")).name == "60x86");
@@ -57,8 +55,7 @@ public class HomeTests
     {
         using var app = new App();
         app.LogIn();
-        app.Do("click Evratia Magazyn");
-        app.Until(() => app.Cover("Evratia Magazyn #1") != null);
+        app.OpenTitle("Evratia Magazyn", "Evratia Magazyn #1");
         app.Do("click Evratia Magazyn #1");
         app.Until(() => app.Shown("ksiazka") && app.Active("okladka_wydania").GetComponent<Image>().sprite.name == "60x86");
         Assert.Equal("Evratia Magazyn #1", app.Text("tytul"));

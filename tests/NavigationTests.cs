@@ -11,8 +11,7 @@ public class OfflineTests
     {
         using var app = new App();
         app.LogIn();
-        app.Do("click Evratia Magazyn");
-        app.Until(() => app.Cover("Evratia Magazyn #1") != null);
+        app.OpenTitle("Evratia Magazyn", "Evratia Magazyn #1");
         app.server.Stop();
         app.Start();
         app.Until(() => app.Cover("Manga Evratia") != null);
@@ -21,8 +20,7 @@ public class OfflineTests
         Assert.False(app.Shown("logowanie"));
         Assert.Equal(Color.white, app.Cover("Evratia Magazyn").GetComponent<przycisk>().okladka.color);
         Assert.NotEqual(Color.white, app.Cover("Manga Evratia").GetComponent<przycisk>().okladka.color);
-        app.Do("click Evratia Magazyn");
-        app.Until(() => app.Cover("Evratia Magazyn #1") != null);
+        app.OpenTitle("Evratia Magazyn", "Evratia Magazyn #1");
 
         var again = app.NewServer();
         again.Start();
@@ -57,12 +55,10 @@ public class BackTests
     {
         using var app = new App();
         app.LogIn();
-        app.Do("click Evratia Magazyn");
-        app.Until(() => app.Cover("Evratia Magazyn #1") != null);
+        app.OpenTitle("Evratia Magazyn", "Evratia Magazyn #1");
         app.Do("click wstecz");
         app.Until(() => !app.Shown("wydania"));
-        app.Do("click Evratia Magazyn");
-        app.Until(() => app.Cover("Evratia Magazyn #1") != null);
+        app.OpenTitle("Evratia Magazyn", "Evratia Magazyn #1");
         app.Do("click Evratia Magazyn #1");
         app.Do("click uzytkownik");
         app.Do("click profil");

@@ -154,9 +154,7 @@ public class ReaderTests
         app.Until(() => app.Text("licznik") == "2 / 2");
         Assert.Equal("80x114", app.Sprite("strona"));
         app.Start();
-        app.Until(() => app.Cover("Evratia Magazyn") != null);
-        app.Do("click Evratia Magazyn");
-        app.Until(() => app.Cover("Evratia Magazyn #1") != null);
+        app.OpenTitle("Evratia Magazyn", "Evratia Magazyn #1");
         app.Do("hold Evratia Magazyn #1");
         Assert.True(app.Shown("czytaj_demo"));
         app.Do("click zamknij");

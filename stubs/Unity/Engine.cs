@@ -18,13 +18,12 @@ namespace UnityEngine
 
         public int GetInstanceID() => id;
 
-        public static T Instantiate<T>(T original) where T : Object
+        public static GameObject Instantiate(GameObject original)
         {
             var map = new Dictionary<Object, Object>();
-            var go = original as GameObject ?? ((Component)(object)original).gameObject;
-            go.CloneTree(map, null);
+            var copy = original.CloneTree(map, null);
             foreach (var c in map.Values.OfType<Component>()) Remap(c, map);
-            return (T)map[original];
+            return copy;
         }
 
         static void Remap(Component c, Dictionary<Object, Object> map)

@@ -23,15 +23,14 @@ namespace UnityEngine.StandIn
         }
 
         // Runs one command and the frames it takes (a test's way of driving the scene).
-        public string Do(string line)
+        public void Do(string line)
         {
-            var shown = Execute(line);
+            Execute(line);
             Player.Frame();
             while (!Idle && !Player.quit) { Tick(); Player.Frame(); }
-            return shown;
         }
 
-        public string Execute(string line)
+        public void Execute(string line)
         {
             var words = line.Trim().Split(' ', 2);
             string rest = words.Length > 1 ? words[1] : "";
@@ -52,12 +51,11 @@ namespace UnityEngine.StandIn
                 case "link": DeepLinkManager.Instance.Activate(rest); break;
                 case "screen": Settings.ScreenWidth = int.Parse(args[0]); Settings.ScreenHeight = int.Parse(args[1]); break;
                 case "wait": for (int i = 0; i < float.Parse(rest, CultureInfo.InvariantCulture) / 0.02f; i++) later.Enqueue(() => { }); break;
-                case "show": var s = Show(); Console.Write(s); return s;
+                case "show": Console.Write(Show()); break;
                 case "quit": Player.quit = true; break;
                 case "": break;
                 default: Console.WriteLine("? click|hold|type|toggle|choose|slide|key|swipe|pinch|link|screen|wait|show|quit"); break;
             }
-            return "";
         }
 
         static GameObject Find(string name)
