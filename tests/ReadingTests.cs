@@ -31,6 +31,42 @@ public class DownloadTests
     }
 
     [Fact]
+    public void APausedDownloadStillFinishesAfterAnotherEndsOnAPageAlreadyOnDisk()
+    {
+        using var app = new App();
+        app.server.Pay("anna", "103");
+        app.LogIn();
+        app.OpenIssue("Evratia Magazyn", "Evratia Magazyn #1");
+        app.Do("click pobierz_demo");
+        app.Until(() => app.Shown("czytaj_demo"));
+        var first = app.Pages("7_101_0").OrderBy(p => p).First();
+        var bytes = File.ReadAllBytes(first);
+        bytes[10] ^= 0xFF;
+        File.WriteAllBytes(first, bytes);
+        app.Start();
+        app.OpenIssue("Evratia Magazyn", "Evratia Magazyn #1");
+        app.Until(() => !File.Exists(first));
+        app.Do("click zamknij");
+        app.Do("click wstecz");
+        app.OpenIssue("Manga Evratia", "Manga Evratia #1");
+        app.Do("click pobierz_hq");
+        app.Do("click pobierz_hq");
+        Assert.Equal("PAUZA", app.Text("pobierz_hq_pobieram"));
+        app.Do("click zamknij");
+        app.Do("click wstecz");
+        app.OpenIssue("Evratia Magazyn", "Evratia Magazyn #1");
+        app.Do("click pobierz_demo");
+        app.Until(() => app.Shown("czytaj_demo"));
+        app.Do("click zamknij");
+        app.Do("click wstecz");
+        app.OpenIssue("Manga Evratia", "Manga Evratia #1");
+        app.Do("click pobierz_hq");
+        app.Until(() => app.Shown("czytaj_hq"));
+        Assert.Equal(4, app.Pages("8_103_2").Length);
+        Assert.Empty(Player.exceptions);
+    }
+
+    [Fact]
     public void CancelRemovesTheDownload()
     {
         using var app = new App();

@@ -1028,9 +1028,6 @@ public class main_control : MonoBehaviour, IStoreListener {
 											}
 										}
 									}
-									if(kolejka_sciagniec.Count > 0){
-										kolejka_sciagniec.Dequeue();
-									}
 									string b1 = Md5Sum(Version + Application.persistentDataPath + "/bookdata/" + PlayerPrefs.GetString("LID_" + SystemInfo.deviceUniqueIdentifier + "_id", "") + "/" + bookdata["id"] + "_" + bookdata["nr"] + "_" + bookdata["q"]);
 									if (File.Exists(Application.persistentDataPath + "/" + b1 + ".d1")) {
 										File.Delete(Application.persistentDataPath + "/" + b1 + ".d1");
