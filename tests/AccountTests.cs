@@ -43,6 +43,7 @@ public class LoginTests
         Assert.True(app.Shown("odlaczanie"));
         app.Do("click odlacz");
         Assert.False(app.Shown("dialog_okno"));
+        Assert.False(app.mc.touchobstructed);
         var url = app.output.ToString().Split(Environment.NewLine).Single(l => l.Contains("odlacz.php"));
         var token = url.Split("token=")[1].Split('&')[0];
         Assert.Equal("https://reader.example/odlacz.php?token=" + token + "&hash=" + app.mc.Md5Sum(token), url);

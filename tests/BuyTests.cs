@@ -6,12 +6,12 @@ using Xunit;
 
 public class BuyTests
 {
-    static App AtBuyForm(decimal balance = 0)
+    static App AtBuyForm(decimal balance = 0, string issue = "Evratia Magazyn #1")
     {
         var app = new App();
         if (balance > 0) app.server.SetBalance("anna", balance);
         app.LogIn();
-        app.OpenIssue("Evratia Magazyn", "Evratia Magazyn #1");
+        app.OpenIssue("Evratia Magazyn", issue);
         app.Do("click kup_teraz");
         app.Until(() => app.Shown("formularz"));
         return app;
@@ -52,6 +52,26 @@ public class BuyTests
         app.Until(() => app.Cover("Evratia Magazyn #1")?.GetComponent<przycisk>().posiadane == true);
         Assert.Null(app.Cover("Evratia Wydanie Specjalne #1"));
         Assert.Empty(Player.exceptions);
+    }
+
+    [Fact]
+    public void AfterTheSuccessDialogsOkASwipeTurnsThePage()
+    {
+        using var app = AtBuyForm(issue: "Evratia Wydanie Specjalne #1");
+        FillIn(app);
+        app.Do("toggle zgoda_14dni on");
+        app.Do("click wyslij");
+        app.server.Pay("anna", "102");
+        app.Until(() => app.Shown("dialog_okno"));
+        app.Do("click ok");
+        app.Until(() => app.Cover("Evratia Wydanie Specjalne #1") != null);
+        app.Do("click Evratia Wydanie Specjalne #1");
+        app.Do("click pobierz_LQ");
+        app.Until(() => app.Shown("czytaj_lq"));
+        app.Do("click czytaj_lq");
+        app.Until(() => app.Shown("czytnik") && app.Sprite("strona") != "1x1");
+        app.Do("swipe -400");
+        app.Until(() => app.Text("licznik") == "2 / 6");
     }
 
     [Fact]

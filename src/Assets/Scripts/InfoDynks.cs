@@ -41,12 +41,14 @@ public class InfoDynks : MonoBehaviour
     }
     public void Odlacz()
     {
+        gameObject.GetComponentInParent<main_control>().touchobstructed=false;
         Application.OpenURL(("https://reader.example/odlacz.php?token="+tt+"&hash="+gameObject.GetComponentInParent<main_control>().Md5Sum(tt)));
         p0.SetActive(false);
         p1.SetActive(false);
     }
     public void Udalosie()
     {
+        gameObject.GetComponentInParent<main_control>().touchobstructed=false;
         gameObject.GetComponentInParent<main_control>().getBought();
         p0.SetActive(false);
         p1.SetActive(false);
