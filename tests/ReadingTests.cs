@@ -39,13 +39,7 @@ public class DownloadTests
         app.OpenIssue("Evratia Magazyn", "Evratia Magazyn #1");
         app.Do("click pobierz_demo");
         app.Until(() => app.Shown("czytaj_demo"));
-        var first = app.Pages("7_101_0").OrderBy(p => p).First();
-        var bytes = File.ReadAllBytes(first);
-        bytes[10] ^= 0xFF;
-        File.WriteAllBytes(first, bytes);
-        app.Start();
-        app.OpenIssue("Evratia Magazyn", "Evratia Magazyn #1");
-        app.Until(() => !File.Exists(first));
+        FileCheckTests.DamageAndRestart(app, app.Pages("7_101_0").OrderBy(p => p).First());
         app.Do("click zamknij");
         app.Do("click wstecz");
         app.OpenIssue("Manga Evratia", "Manga Evratia #1");
@@ -127,6 +121,17 @@ public class DownloadTests
 
 public class FileCheckTests
 {
+    // Changes a byte of a stored page of 101, restarts the app and opens 101, whose check deletes the page.
+    public static void DamageAndRestart(App app, string page)
+    {
+        var bytes = File.ReadAllBytes(page);
+        bytes[10] ^= 0xFF;
+        File.WriteAllBytes(page, bytes);
+        app.Start();
+        app.OpenIssue("Evratia Magazyn", "Evratia Magazyn #1");
+        app.Until(() => !File.Exists(page));
+    }
+
     [Fact]
     public void APageWithAWrongHashIsFetchedAgainOnceTheServerServesItRight()
     {
@@ -153,13 +158,7 @@ public class FileCheckTests
         app.OpenIssue("Evratia Magazyn", "Evratia Magazyn #1");
         app.Do("click pobierz_demo");
         app.Until(() => app.Shown("czytaj_demo"));
-        var page = app.Pages("7_101_0").OrderBy(p => p).Last();
-        var bytes = File.ReadAllBytes(page);
-        bytes[10] ^= 0xFF;
-        File.WriteAllBytes(page, bytes);
-        app.Start();
-        app.OpenIssue("Evratia Magazyn", "Evratia Magazyn #1");
-        app.Until(() => !File.Exists(page));
+        DamageAndRestart(app, app.Pages("7_101_0").OrderBy(p => p).Last());
         Player.Frames(5);
         Assert.False(app.Shown("czytaj_demo"));
         Assert.True(app.Shown("pobierz_demo"));
