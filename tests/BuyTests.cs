@@ -101,8 +101,29 @@ public class BuyTests
         Assert.False(app.Shown("uzupelnij_pola"));
         app.Do("click wyslij");
         Assert.True(app.Shown("ostrzezenie_14dni"));
+        app.Do("type imie_nazwisko An");
+        app.Do("toggle zgoda_14dni on");
+        app.Do("click wyslij");
         Assert.True(app.Shown("formularz"));
         Assert.DoesNotContain("reader_payment.php", app.output.ToString());
+    }
+
+    [Fact]
+    public void OnIOSAShortfallBelowTheSmallestPackGoesToTheStoreWithTheFirstPack()
+    {
+        using var app = new App();
+        app.server.SetBalance("anna", 9.50m);
+        app.LogIn();
+        app.OpenIssue("Evratia Magazyn", "Evratia Magazyn #1");
+        app.mc.isthisios = true;
+        app.Do("click kup_teraz");
+        app.Until(() => app.Shown("pakiet"));
+        Assert.Equal("100 pkt. za 1.99 zł", Options(app, "pakiet")[0]);
+        FillIn(app);
+        app.Do("toggle zgoda_14dni on");
+        app.Do("click wyslij");
+        app.Until(() => !app.Shown("ksiazka"));
+        Assert.Empty(Player.exceptions);
     }
 
     [Fact]

@@ -110,7 +110,7 @@ public class BuyBookInformationPanel : MonoBehaviour {
                 Obiekty[10].GetComponent<clear_panel>().turnOn("");
                 flag = false;
             }
-            if (flag || togle_14days.isOn)
+            if (flag)
             {
                 Obiekty[8].GetComponent<RectTransform>().position = new Vector2(Obiekty[8].GetComponent<RectTransform>().position.x, 0);
                 if (dd[1].options.ToArray().Length == 3)
@@ -233,6 +233,7 @@ public class BuyBookInformationPanel : MonoBehaviour {
             ogoj.Add("Zakup w aplikacji");
             Obiekty[13].SetActive(false);
         }
+        starting_i = 0;
         for (int i=0;i< tiers_real.Length; i++)
         {
             if (tiers_real[i]>= dozaplaty)
