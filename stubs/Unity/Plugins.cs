@@ -18,6 +18,7 @@ namespace UnityEngine.Purchasing
     {
         ProductCollection products { get; }
         void InitiatePurchase(Product product);
+        void ConfirmPendingPurchase(Product product);
     }
 
     public interface IStoreListener
@@ -92,6 +93,9 @@ namespace UnityEngine.Purchasing
                 product.receipt = "receipt-" + product.transactionID;
                 listener.ProcessPurchase(new PurchaseEventArgs { purchasedProduct = product });
             }
+
+            // Nothing is kept pending here, so nothing is delivered again: a confirmation has nothing to release.
+            public void ConfirmPendingPurchase(Product product) { }
         }
     }
 }

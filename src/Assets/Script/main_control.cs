@@ -2630,6 +2630,7 @@ public class main_control : MonoBehaviour, IStoreListener {
 									if(www.text.Length > 0)
 										{
 									purchase_finalized[b] = true;
+									m_StoreController.ConfirmPendingPurchase(m_StoreController.products.WithID(pdi));
 									sprawdz_platnosc.Add(inAppa_id, true);
 									lengthofchecks = 5;
 									number_of_checks = 0;
