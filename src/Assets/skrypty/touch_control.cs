@@ -146,11 +146,11 @@ public class touch_control: MonoBehaviour
 				ss.value--;
 			}
 	}
-	void FixedUpdate()
+	void Update()
 	{
 
 		if (lockswipe>0){
-			lockswipe-=Time.fixedDeltaTime;
+			lockswipe-=Time.deltaTime;
 		}
 		if (gameObject.activeSelf){
 		skala=cs.scaleFactor;

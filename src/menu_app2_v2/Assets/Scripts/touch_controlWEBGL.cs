@@ -115,13 +115,13 @@ public class touch_controlWEBGL : MonoBehaviour
     }
 
 
-    void FixedUpdate()
+    void Update()
     {
 
 
         if (lockswipe > 0f)
         {
-            lockswipe -= Time.fixedDeltaTime;
+            lockswipe -= Time.deltaTime;
         }
 
 
