@@ -243,8 +243,9 @@ public class BookPanel : MonoBehaviour
 			yield return www;
 			if (www.error == null)
 			{
-				okladka.sprite = Sprite.Create(www.texture, new Rect(0, 0, www.texture.width, www.texture.height), new Vector2(0, 0));
-				System.IO.File.WriteAllBytes(Application.persistentDataPath + "/" + folder + "/" + new_name, www.texture.EncodeToJPG(75));
+				Texture2D textureblaa = www.texture;
+				okladka.sprite = Sprite.Create(textureblaa, new Rect(0, 0, textureblaa.width, textureblaa.height), new Vector2(0, 0));
+				System.IO.File.WriteAllBytes(Application.persistentDataPath + "/" + folder + "/" + new_name, textureblaa.EncodeToJPG(75));
 
 			}
 

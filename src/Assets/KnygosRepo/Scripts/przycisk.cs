@@ -468,7 +468,8 @@ public class przycisk : MonoBehaviour {
                 else
                 {
                     tlo_przycisku.enabled = false;
-                    okladka.sprite = Sprite.Create(www.texture, new Rect(0, 0, www.texture.width, www.texture.height), new Vector2(0, 0));
+                    Texture2D tex = www.texture;
+                    okladka.sprite = Sprite.Create(tex, new Rect(0, 0, tex.width, tex.height), new Vector2(0, 0));
                     okladka.gameObject.SetActive(true);
                     this.gameObject.GetComponent<Button>().targetGraphic = okladka;
                     mc.NoCurrentDownload = true;
