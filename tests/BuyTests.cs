@@ -6,12 +6,14 @@ using Xunit;
 
 public class BuyTests
 {
-    static App AtBuyForm(decimal balance = 0, string issue = "Evratia Magazyn #1")
+    // ios: the device turns out to be an iPhone once the issue panel is set up (its buy button already wired).
+    static App AtBuyForm(decimal balance = 0, string issue = "Evratia Magazyn #1", bool ios = false)
     {
         var app = new App();
         if (balance > 0) app.server.SetBalance("anna", balance);
         app.LogIn();
         app.OpenIssue("Evratia Magazyn", issue);
+        app.mc.isthisios = ios;
         app.Do("click kup_teraz");
         app.Until(() => app.Shown("formularz"));
         return app;
@@ -111,12 +113,7 @@ public class BuyTests
     [Fact]
     public void OnIOSAShortfallBelowTheSmallestPackGoesToTheStoreWithTheFirstPack()
     {
-        using var app = new App();
-        app.server.SetBalance("anna", 9.50m);
-        app.LogIn();
-        app.OpenIssue("Evratia Magazyn", "Evratia Magazyn #1");
-        app.mc.isthisios = true;
-        app.Do("click kup_teraz");
+        using var app = AtBuyForm(9.50m, ios: true);
         app.Until(() => app.Shown("pakiet"));
         Assert.Equal("100 pkt. za 1.99 zł", Options(app, "pakiet")[0]);
         FillIn(app);
