@@ -22,7 +22,7 @@ public class main_control : MonoBehaviour, IStoreListener {
 	public static string Version = "Reader App Evratia 1.0";
 	public float cel = 30;
 
-	public Dictionary<string,Sprite> cudanakijuTHUMB = new Dictionary<string,Sprite>();
+	public Dictionary<string,Sprite> miniatury_stron = new Dictionary<string,Sprite>();
 
 	string iapPaymentToken = "";
 	string iapPaymentHash = "";
@@ -383,10 +383,10 @@ public class main_control : MonoBehaviour, IStoreListener {
 	public Queue<przycisk> kolejka_downloadu_miniatur = new Queue<przycisk>();
 	public bool NoCurrentDownload = true;
 	public Dictionary<string, bool> sprawdz_platnosc = new Dictionary<string, bool>();
-	public Dictionary<string, float> cudanakiju_aspect = new Dictionary<string, float>();
+	public Dictionary<string, float> proporcje_stron = new Dictionary<string, float>();
 	public Dictionary<string, bool> readDirection = new Dictionary<string, bool>();
 	public Dictionary<string, bool> doIneedAnUpdate = new Dictionary<string, bool>();
-	public Dictionary<string, Sprite> cudanakiju = new Dictionary<string, Sprite>();
+	public Dictionary<string, Sprite> sprite_stron = new Dictionary<string, Sprite>();
 	public Dictionary<string, bool> purchase_finalized = new Dictionary<string, bool>();
 	public Dictionary<string, bool> purchase_sent_to_server = new Dictionary<string, bool>();
 	public string waitforupdate = "";
@@ -1274,14 +1274,14 @@ public class main_control : MonoBehaviour, IStoreListener {
 		przyciski[15].onClick.AddListener(closeFirstLoad);
 		obiekty32rectransform = obiekty[32].GetComponent<RectTransform> ();
 
-		float hill = Mathf.Round(Mathf.Min(Screen.width, Screen.height) / 40) * (0.1f);
-		if (hill > 4) {
-			hill = 4;
+		float domyslna_skala = Mathf.Round(Mathf.Min(Screen.width, Screen.height) / 40) * (0.1f);
+		if (domyslna_skala > 4) {
+			domyslna_skala = 4;
 		}
-		if (hill < 1) {
-			hill = 1;
+		if (domyslna_skala < 1) {
+			domyslna_skala = 1;
 		}
-		kk = PlayerPrefs.GetFloat("skala", hill);
+		kk = PlayerPrefs.GetFloat("skala", domyslna_skala);
 		
 		czas_kontrolny = 0;
 		if(!Directory.Exists(Application.persistentDataPath + "/chk/")){
@@ -1567,54 +1567,54 @@ public class main_control : MonoBehaviour, IStoreListener {
 		    Debug.Log("Last_read_page_" + PlayerPrefs.GetString("LID_" + SystemInfo.deviceUniqueIdentifier + "_id", "") + "_" + whatAreWereading);
 		    int ll = PlayerPrefs.GetInt("Last_read_page_" + PlayerPrefs.GetString("LID_" + SystemInfo.deviceUniqueIdentifier + "_id", "") + "_" + whatAreWereading, 0);
 		    PlayerPrefs.SetInt("Last_read_page_" + PlayerPrefs.GetString("LID_" + SystemInfo.deviceUniqueIdentifier + "_id", "") + "_" + whatAreWereading, k);
-		string[] tate = Pages.ToArray();
-		int dlugosckesha = Math.Min(4, (tate.Length - 1) / 2);
+		string[] strony = Pages.ToArray();
+		int dlugosckesha = Math.Min(4, (strony.Length - 1) / 2);
 		Sprite[] tmp = new Sprite[(dlugosckesha*2) + 1];
 		float[] tm1 = new float[(dlugosckesha*2) + 1];
 		int[] tm2 = new int[(dlugosckesha*2) + 1];
 		int iter = 0;
 		for(int i = -dlugosckesha; i <= dlugosckesha; i++) {
-			int juju = k + i;
-			if (juju < 0) {
-				juju += tate.Length;
+			int indeks = k + i;
+			if (indeks < 0) {
+				indeks += strony.Length;
 			}
-			if (juju >= tate.Length) {
-				juju -= tate.Length;
+			if (indeks >= strony.Length) {
+				indeks -= strony.Length;
 			}
-			if(cudanakiju.ContainsKey(tate[juju])) {
-				tm1[iter] = cudanakiju_aspect[tate[juju]];
-				tmp[iter] = cudanakiju[tate[juju]];
-				tm2[iter] = juju;
+			if(sprite_stron.ContainsKey(strony[indeks])) {
+				tm1[iter] = proporcje_stron[strony[indeks]];
+				tmp[iter] = sprite_stron[strony[indeks]];
+				tm2[iter] = indeks;
 				iter++;
 			}
 		}
-		cudanakiju.Clear();
+		sprite_stron.Clear();
 		for(int i = 0; i < iter; i++) {
 			if(tmp[i] != null) {
-				cudanakiju.Add(tate[tm2[i]], tmp[i]);
+				sprite_stron.Add(strony[tm2[i]], tmp[i]);
 			}
 		}
-		StartCoroutine(getImage(tate[k], obiekty[10], false, 0));
+		StartCoroutine(getImage(strony[k], obiekty[10], false, 0));
 		if (!readDirection[whatAreWereading.Split(new char[]{'_'})[1]]) {
-			StartCoroutine(getImage(tate[k], obiekty[39], false, 0));
-			if(k > 2 && k < tate.Length-2){
-				StartCoroutine(getImage(tate[k-1], obiekty[44], false, 0));
+			StartCoroutine(getImage(strony[k], obiekty[39], false, 0));
+			if(k > 2 && k < strony.Length-2){
+				StartCoroutine(getImage(strony[k-1], obiekty[44], false, 0));
 			}
 		} else {
-			StartCoroutine(getImage(tate[k], obiekty[44], false, 0));
-			if(k > 2 && k < tate.Length-2){
-				StartCoroutine(getImage(tate[k-1], obiekty[39], false, 0));
+			StartCoroutine(getImage(strony[k], obiekty[44], false, 0));
+			if(k > 2 && k < strony.Length-2){
+				StartCoroutine(getImage(strony[k-1], obiekty[39], false, 0));
 			}
 		}
-		float jeb = (Screen.width / cs.scaleFactor);
+		float szerokosc_ekranu = (Screen.width / cs.scaleFactor);
 		RectTransform przesuwaj = obiekty[47].gameObject.GetComponent<RectTransform>();
 		RectTransform righttranspos = obiekty[46].GetComponent<RectTransform>();
 		RectTransform lefttranspos = obiekty[45].GetComponent<RectTransform>();
 		przesuwaj.anchoredPosition = new Vector2(0,0);
-		righttranspos.offsetMin = new Vector2(-jeb , 0);
-		righttranspos.offsetMax = new Vector2(-jeb , 0);
-		lefttranspos.offsetMin = new Vector2(jeb , 0);
-		lefttranspos.offsetMax = new Vector2(jeb , 0);
+		righttranspos.offsetMin = new Vector2(-szerokosc_ekranu , 0);
+		righttranspos.offsetMax = new Vector2(-szerokosc_ekranu , 0);
+		lefttranspos.offsetMin = new Vector2(szerokosc_ekranu , 0);
+		lefttranspos.offsetMax = new Vector2(szerokosc_ekranu , 0);
 
 		JumpLock = false;
 		gameObject.GetComponentInChildren<touch_control>().w2 = 0.0f;
@@ -1697,62 +1697,62 @@ public class main_control : MonoBehaviour, IStoreListener {
 		if (!readDirection[whatAreWereading.Split(new char[]{'_'})[1]]) {
 			if (k != 0) {
 				if (k == 1) {
-					StartCoroutine (getImage (tate [k - 1], obiekty [16], true, -1));
+					StartCoroutine (getImage (strony [k - 1], obiekty [16], true, -1));
 				} else {
 					if (k - 1 >= 0) {
-						StartCoroutine (getImage (tate [k - 1], obiekty [16], true, -1));
+						StartCoroutine (getImage (strony [k - 1], obiekty [16], true, -1));
 					}
 					if (k - 2 >= 0) {
-						StartCoroutine (getImage (tate [k - 2], obiekty [40], true, -1));
+						StartCoroutine (getImage (strony [k - 2], obiekty [40], true, -1));
 					}
 					if (k - 3 >= 0) {
-						StartCoroutine (getImage (tate [k - 3], obiekty [42], true, -1));
+						StartCoroutine (getImage (strony [k - 3], obiekty [42], true, -1));
 					}
 				}
 			}
-			if (k != tate.Length - 1) {
-				if (k == tate.Length - 2) {
-					StartCoroutine (getImage (tate [k + 1], obiekty [17], true, 1));
+			if (k != strony.Length - 1) {
+				if (k == strony.Length - 2) {
+					StartCoroutine (getImage (strony [k + 1], obiekty [17], true, 1));
 				} else {
-					if (k + 1 <= tate.Length - 1) {
-						StartCoroutine (getImage (tate [k + 1], obiekty [17], true, 1));
+					if (k + 1 <= strony.Length - 1) {
+						StartCoroutine (getImage (strony [k + 1], obiekty [17], true, 1));
 					}
-					if (k + 1 <= tate.Length - 1) {
-						StartCoroutine (getImage (tate [k + 1], obiekty [41], true, 1));
+					if (k + 1 <= strony.Length - 1) {
+						StartCoroutine (getImage (strony [k + 1], obiekty [41], true, 1));
 					}
-					if (k + 2 <= tate.Length - 1) {
-						StartCoroutine (getImage (tate [k + 2], obiekty [43], true, 1));
+					if (k + 2 <= strony.Length - 1) {
+						StartCoroutine (getImage (strony [k + 2], obiekty [43], true, 1));
 					}
 				}
 			} 
 		} else {
 			if (k != 0) {
 				if (k == 1) {
-					StartCoroutine (getImage (tate [k - 1], obiekty [17], true, -1));
+					StartCoroutine (getImage (strony [k - 1], obiekty [17], true, -1));
 				} else {
 					if (k - 1 >= 0) {
-						StartCoroutine (getImage (tate [k - 1], obiekty [17], true, -1));
+						StartCoroutine (getImage (strony [k - 1], obiekty [17], true, -1));
 					}
 					if (k - 2 >= 0) {
-						StartCoroutine (getImage (tate [k - 2], obiekty [41], true, -1));
+						StartCoroutine (getImage (strony [k - 2], obiekty [41], true, -1));
 					}
 					if (k - 3 >= 0) {
-						StartCoroutine (getImage (tate [k - 3], obiekty [43], true, -1));
+						StartCoroutine (getImage (strony [k - 3], obiekty [43], true, -1));
 					}
 				}
 			}
-			if (k != tate.Length - 1) {
-				if (k == tate.Length - 2) {
-					StartCoroutine (getImage (tate [k + 1], obiekty [16], true, 1));
+			if (k != strony.Length - 1) {
+				if (k == strony.Length - 2) {
+					StartCoroutine (getImage (strony [k + 1], obiekty [16], true, 1));
 				} else {
-					if (k + 1 <= tate.Length - 1) {
-						StartCoroutine (getImage (tate [k + 1], obiekty [16], true, 1));
+					if (k + 1 <= strony.Length - 1) {
+						StartCoroutine (getImage (strony [k + 1], obiekty [16], true, 1));
 					}
-					if (k + 1 <= tate.Length - 1) {
-						StartCoroutine (getImage (tate [k + 1], obiekty [40], true, 1));
+					if (k + 1 <= strony.Length - 1) {
+						StartCoroutine (getImage (strony [k + 1], obiekty [40], true, 1));
 					}
-					if (k + 2 <= tate.Length - 1) {
-						StartCoroutine (getImage (tate [k + 2], obiekty [42], true, 1));
+					if (k + 2 <= strony.Length - 1) {
+						StartCoroutine (getImage (strony [k + 2], obiekty [42], true, 1));
 					}
 				}
 			} 
@@ -2272,10 +2272,10 @@ public class main_control : MonoBehaviour, IStoreListener {
 		return wynik;
 	}
 
-	private IEnumerator getImage(string url, GameObject ggg, bool ip, int kopytko) {
-		if (kopytko > 0) {
+	private IEnumerator getImage(string url, GameObject obiekt_strony, bool ip, int kierunek) {
+		if (kierunek > 0) {
 			swiperight = false;
-		} else if (kopytko < 0) {
+		} else if (kierunek < 0) {
 			swipeleft = false;
 		}
 		if (!using_html) {
@@ -2283,9 +2283,9 @@ public class main_control : MonoBehaviour, IStoreListener {
 				yield return 0;
 			}
 			if (File.Exists(url)) {
-				if (cudanakiju.ContainsKey(url) && cudanakiju_aspect.ContainsKey(url)) {
-					ggg.GetComponent<Image>().sprite = cudanakiju[url];
-					ggg.GetComponent<control_aspect>().aspectRatio = cudanakiju_aspect[url];
+				if (sprite_stron.ContainsKey(url) && proporcje_stron.ContainsKey(url)) {
+					obiekt_strony.GetComponent<Image>().sprite = sprite_stron[url];
+					obiekt_strony.GetComponent<control_aspect>().aspectRatio = proporcje_stron[url];
 					Resources.UnloadUnusedAssets();
 				} else {
 					string[] czesci = url.Split(new string[]{"/"}, StringSplitOptions.None);
@@ -2304,11 +2304,11 @@ public class main_control : MonoBehaviour, IStoreListener {
 					ImageConversion.LoadImage(tekstura, obraz);
 					int szerokosc = tekstura.width;
 					int wysokosc = tekstura.height;
-					cudanakiju[url] = Sprite.Create(tekstura, new Rect(0, 0, szerokosc, wysokosc), new Vector2(0, 0), 375f, 0, SpriteMeshType.FullRect);
-					ggg.GetComponent<Image>().sprite = cudanakiju[url];
-					cudanakiju_aspect[url] = (float)szerokosc / (float)wysokosc;
-					ggg.GetComponent<control_aspect>().aspectRatio = cudanakiju_aspect[url];
-					uber_float = ggg.GetComponent<control_aspect>().getWidth();
+					sprite_stron[url] = Sprite.Create(tekstura, new Rect(0, 0, szerokosc, wysokosc), new Vector2(0, 0), 375f, 0, SpriteMeshType.FullRect);
+					obiekt_strony.GetComponent<Image>().sprite = sprite_stron[url];
+					proporcje_stron[url] = (float)szerokosc / (float)wysokosc;
+					obiekt_strony.GetComponent<control_aspect>().aspectRatio = proporcje_stron[url];
+					uber_float = obiekt_strony.GetComponent<control_aspect>().getWidth();
 					Resources.UnloadUnusedAssets();
 				}
 			}
@@ -2319,14 +2319,14 @@ public class main_control : MonoBehaviour, IStoreListener {
 			if (ip) {
 				yield return 0;
 			}
-			if (!cudanakiju.ContainsKey(url) && cudanakijuTHUMB.ContainsKey(url)) {
-				ggg.GetComponent<Image>().sprite = cudanakijuTHUMB[url];
-				ggg.GetComponent<control_aspect>().aspectRatio = 0.6978022f;
+			if (!sprite_stron.ContainsKey(url) && miniatury_stron.ContainsKey(url)) {
+				obiekt_strony.GetComponent<Image>().sprite = miniatury_stron[url];
+				obiekt_strony.GetComponent<control_aspect>().aspectRatio = 0.6978022f;
 				Resources.UnloadUnusedAssets();
 			}
-			if (cudanakiju.ContainsKey(url) && cudanakiju_aspect.ContainsKey(url)) {
-				ggg.GetComponent<Image>().sprite = cudanakiju[url];
-				ggg.GetComponent<control_aspect>().aspectRatio = cudanakiju_aspect[url];
+			if (sprite_stron.ContainsKey(url) && proporcje_stron.ContainsKey(url)) {
+				obiekt_strony.GetComponent<Image>().sprite = sprite_stron[url];
+				obiekt_strony.GetComponent<control_aspect>().aspectRatio = proporcje_stron[url];
 				Resources.UnloadUnusedAssets();
 			} else {
 				string[] czytane = whatAreWereading.Split(new string[]{"_"}, StringSplitOptions.None);
@@ -2358,11 +2358,11 @@ public class main_control : MonoBehaviour, IStoreListener {
 								ImageConversion.LoadImage(tekstura, obraz);
 								int szerokosc = tekstura.width;
 								int wysokosc = tekstura.height;
-								cudanakiju[url] = Sprite.Create(tekstura, new Rect(0, 0, szerokosc, wysokosc), new Vector2(0, 0), 375f, 0, SpriteMeshType.FullRect);
-								ggg.GetComponent<Image>().sprite = cudanakiju[url];
-								cudanakiju_aspect[url] = (float)szerokosc / (float)wysokosc;
-								ggg.GetComponent<control_aspect>().aspectRatio = cudanakiju_aspect[url];
-								uber_float = ggg.GetComponent<control_aspect>().getWidth();
+								sprite_stron[url] = Sprite.Create(tekstura, new Rect(0, 0, szerokosc, wysokosc), new Vector2(0, 0), 375f, 0, SpriteMeshType.FullRect);
+								obiekt_strony.GetComponent<Image>().sprite = sprite_stron[url];
+								proporcje_stron[url] = (float)szerokosc / (float)wysokosc;
+								obiekt_strony.GetComponent<control_aspect>().aspectRatio = proporcje_stron[url];
+								uber_float = obiekt_strony.GetComponent<control_aspect>().getWidth();
 								Resources.UnloadUnusedAssets();
 							}
 						}
@@ -2379,20 +2379,20 @@ public class main_control : MonoBehaviour, IStoreListener {
 				yield return 0;
 			}
 		}
-		if (kopytko > 0) {
+		if (kierunek > 0) {
 			swiperight = true;
-		} else if (kopytko < 0) {
+		} else if (kierunek < 0) {
 			swipeleft = true;
 		}
-		if (ggg.Equals(obiekty[10])) {
+		if (obiekt_strony.Equals(obiekty[10])) {
 			last_proporcja = 0;
 		}
 	}
 
 	private void LoadPages(string a) {
 		if (Pages.Count == 0) {
-			cudanakiju = new Dictionary<string, Sprite>();
-			cudanakiju_aspect = new Dictionary<string, float>();
+			sprite_stron = new Dictionary<string, Sprite>();
+			proporcje_stron = new Dictionary<string, float>();
 			obiekty[5].SetActive(false);
 			obiekty[7].SetActive(true);
 			obiekty[7].GetComponent<animate>().setAnimation(2, 1, 0, obiekty[6]);
@@ -2537,15 +2537,15 @@ public class main_control : MonoBehaviour, IStoreListener {
 						error = "";
 					} else {
 						string[] kolorek = naknakpak[3].Split(new string[] { "[l2]" }, StringSplitOptions.None);
-						cudanakiju = new Dictionary<string,Sprite>();
-						cudanakiju_aspect = new Dictionary<string, float>();
+						sprite_stron = new Dictionary<string,Sprite>();
+						proporcje_stron = new Dictionary<string, float>();
 						obiekty[5].SetActive(false);
 						obiekty[7].SetActive(true);
 						obiekty[7].GetComponent<animate>().setAnimation(2, 1, 0, obiekty[6]);
 						gameObject.GetComponentInChildren<touch_control>().skala2 = 1f;
 						przyciski[5].gameObject.SetActive(true);
 						Pages = new List<string>();
-						cudanakijuTHUMB = new Dictionary<string,Sprite>();
+						miniatury_stron = new Dictionary<string,Sprite>();
 						whatAreWereading = a;
 						if (!readDirection[whatAreWereading.Split(new char[]{'_'})[1]]) {
 							obiekty[9].GetComponent<Slider>().SetDirection(Slider.Direction.LeftToRight, false);
@@ -2556,13 +2556,10 @@ public class main_control : MonoBehaviour, IStoreListener {
 						{
 							string[] okladkiks = kolorek[i].Split(new string[]{"[l3]"}, StringSplitOptions.None);
 							String t = okladkiks[2];
-							string xd = okladkiks[3];
-							byte[] jasmine2 = Convert.FromBase64String(okladkiks[5]);
-							Texture2D w2 = new Texture2D(2, 2, TextureFormat.RGB24, false);
-							ImageConversion.LoadImage(w2, jasmine2);
-							cudanakijuTHUMB[t] = Sprite.Create(w2, new Rect(0.0f, 0.0f, w2.width, w2.height), new Vector2(0, 0));
-							int sapp = 0;
-							int.TryParse(okladkiks[3], out sapp);
+							byte[] bajty_miniatury = Convert.FromBase64String(okladkiks[5]);
+							Texture2D miniatura = new Texture2D(2, 2, TextureFormat.RGB24, false);
+							ImageConversion.LoadImage(miniatura, bajty_miniatury);
+							miniatury_stron[t] = Sprite.Create(miniatura, new Rect(0.0f, 0.0f, miniatura.width, miniatura.height), new Vector2(0, 0));
 							Pages.Add(t);
 						}
 					}
@@ -3128,7 +3125,6 @@ public class main_control : MonoBehaviour, IStoreListener {
 
 		float w = obiekty32rectransform.rect.width * cs.scaleFactor;
 		float h = obiekty32rectransform.rect.height * cs.scaleFactor;
-		float lol = Mathf.Min(w, h);
 			cs.scaleFactor = kk;
 		if ((last_proporcja != Mathf.Round(10000*w/h)) || Mathf.Round(10000 * uber_float) != last_uf) {
 			if (obiekty[10].activeSelf) {
@@ -3138,11 +3134,11 @@ public class main_control : MonoBehaviour, IStoreListener {
 			}
 			RectTransform rtm1;
 			if((w/h > 1.3956044f) || ((w > h) && twoflag)) {
-				int tarr = PlayerPrefs.GetInt("Last_read_page_" + PlayerPrefs.GetString("LID_" + SystemInfo.deviceUniqueIdentifier + "_id", "") + "_" + whatAreWereading, 0);
-				if((tarr >= 2) && (tarr <= (Pages.ToArray().Length - 3)) && (tarr % 2 == 0)) {
+				int ostatnia_strona = PlayerPrefs.GetInt("Last_read_page_" + PlayerPrefs.GetString("LID_" + SystemInfo.deviceUniqueIdentifier + "_id", "") + "_" + whatAreWereading, 0);
+				if((ostatnia_strona >= 2) && (ostatnia_strona <= (Pages.ToArray().Length - 3)) && (ostatnia_strona % 2 == 0)) {
 					obiekty[9].gameObject.GetComponent<Slider>().value++;
 				} else {
-					if((tarr < 2) || (tarr > (Pages.ToArray().Length - 3))) {
+					if((ostatnia_strona < 2) || (ostatnia_strona > (Pages.ToArray().Length - 3))) {
 						obiekty[39].SetActive(false);
 						obiekty[10].GetComponent<RectTransform>().anchoredPosition = new Vector2(0, obiekty[10].GetComponent<RectTransform>().anchoredPosition.y);
 						obiekty[10].SetActive(true);
@@ -3150,7 +3146,7 @@ public class main_control : MonoBehaviour, IStoreListener {
 						obiekty[39].SetActive(false);
 						obiekty[44].SetActive(false);
 					} else {
-						if(tarr % 2 == 0) {
+						if(ostatnia_strona % 2 == 0) {
 							obiekty[9].gameObject.GetComponent<Slider>().value++;
 						}
 						obiekty[10].GetComponent<RectTransform>().anchoredPosition = new Vector2(-(uber_float/2), obiekty[39].GetComponent<RectTransform>().anchoredPosition.y);
@@ -3162,7 +3158,7 @@ public class main_control : MonoBehaviour, IStoreListener {
 						obiekty[10].SetActive(false);
 					}
 
-					if((tarr < 1) || (tarr > (obiekty[9].gameObject.GetComponent<Slider>().maxValue - 2))) {
+					if((ostatnia_strona < 1) || (ostatnia_strona > (obiekty[9].gameObject.GetComponent<Slider>().maxValue - 2))) {
 						obiekty[16].GetComponent<RectTransform>().anchoredPosition = new Vector2(0, obiekty[10].GetComponent<RectTransform>().anchoredPosition.y);
 						obiekty[16].SetActive(true);
 
@@ -3177,13 +3173,13 @@ public class main_control : MonoBehaviour, IStoreListener {
 					}
 
 
-					if(tarr == 3) {
+					if(ostatnia_strona == 3) {
 						obiekty[41].GetComponent<RectTransform>().anchoredPosition = new Vector2(0, obiekty[39].GetComponent<RectTransform>().anchoredPosition.y);
 						obiekty[41].SetActive(true);
 
 						obiekty[17].SetActive(false);
 						obiekty[43].SetActive(false);
-					} else if((tarr < 4) || (tarr > (obiekty[9].gameObject.GetComponent<Slider>().maxValue - 1))) {
+					} else if((ostatnia_strona < 4) || (ostatnia_strona > (obiekty[9].gameObject.GetComponent<Slider>().maxValue - 1))) {
 						obiekty[17].GetComponent<RectTransform>().anchoredPosition = new Vector2(0, obiekty[10].GetComponent<RectTransform>().anchoredPosition.y);
 						obiekty[17].SetActive(true);
 
@@ -3303,11 +3299,11 @@ public class main_control : MonoBehaviour, IStoreListener {
 			string[] okladkiks = kolorek[i].Split(new string[]{"[l3]"}, StringSplitOptions.None);
 			if(okladkiks[0].Equals("banner0")) {
 				if (i == 0) {
-					przycisk xxx = przyciski[11].GetComponent<przycisk>();
-					xxx.setLink_okladki(okladkiks[1]);
-					StartCoroutine(xxx.getImage());
-					xxx.panel = 1;
-					xxx.link_do_wejscia = okladkiks[2];
+					przycisk baner = przyciski[11].GetComponent<przycisk>();
+					baner.setLink_okladki(okladkiks[1]);
+					StartCoroutine(baner.getImage());
+					baner.panel = 1;
+					baner.link_do_wejscia = okladkiks[2];
 					float w = obiekty32rectransform.rect.width * cs.scaleFactor;
 					float h = obiekty32rectransform.rect.height * cs.scaleFactor;
 					RectTransform rtm1 = przyciski[11].gameObject.GetComponent<RectTransform>();
@@ -3323,11 +3319,11 @@ public class main_control : MonoBehaviour, IStoreListener {
 						przyciski[11].gameObject.SetActive(true);
 					}
 				} else if(i == 1) {
-					przycisk xxx = przyciski[12].GetComponent<przycisk>();
-					xxx.setLink_okladki(okladkiks[1]);
-					StartCoroutine(xxx.getImage());
-					xxx.panel = 1;
-					xxx.link_do_wejscia = okladkiks[2];
+					przycisk baner = przyciski[12].GetComponent<przycisk>();
+					baner.setLink_okladki(okladkiks[1]);
+					StartCoroutine(baner.getImage());
+					baner.panel = 1;
+					baner.link_do_wejscia = okladkiks[2];
 					float w = obiekty32rectransform.rect.width * cs.scaleFactor;
 					float h = obiekty32rectransform.rect.height * cs.scaleFactor;
 					RectTransform rtm1 = przyciski[12].gameObject.GetComponent<RectTransform>();
@@ -3347,11 +3343,11 @@ public class main_control : MonoBehaviour, IStoreListener {
 				String t = okladkiks[1];
 				String t5 = okladkiks[0];
 				String t2 = okladkiks[2];
-				GameObject jebemprzycisk = Instantiate(obiekty[3]);
-				jebemprzycisk.transform.SetParent(obiekty[4].transform);
-				jebemprzycisk.GetComponent<przycisk>().Aktywuj(t, t5, t2, 1, "");
-				jebemprzycisk.GetComponent<przycisk>().setDynks();
-				BookList.Add(jebemprzycisk);
+				GameObject nowyPrzycisk = Instantiate(obiekty[3]);
+				nowyPrzycisk.transform.SetParent(obiekty[4].transform);
+				nowyPrzycisk.GetComponent<przycisk>().Aktywuj(t, t5, t2, 1, "");
+				nowyPrzycisk.GetComponent<przycisk>().setDynks();
+				BookList.Add(nowyPrzycisk);
 			}
 		}
 	}
