@@ -43,7 +43,7 @@ public class BookPanel : MonoBehaviour
 	bool posiadane = false;
 	float old_size_delta = 0;
 	float old_size_delta2 = 0;
-	bool dupsiki = false;
+	bool odswiez = false;
 	int[] total_pages = new int[3];
 	int[] pages_left = new int[3];
 	int[] last_pages_left = new int[3];
@@ -111,7 +111,7 @@ public class BookPanel : MonoBehaviour
 		downloading[0] = false;
 		downloading[1] = false;
 		downloading[2] = false;
-		dupsiki = true;
+		odswiez = true;
 
 		if (mc.downloadList.ContainsKey(artykul_id + "_" + numer + "_0"))
 		{
@@ -174,7 +174,7 @@ public class BookPanel : MonoBehaviour
 			}
 		}
 		gameObject.GetComponentInParent<main_control>().ksiazki_folders.Remove(Application.persistentDataPath + "/bookdata/" + PlayerPrefs.GetString("LID_" + SystemInfo.deviceUniqueIdentifier + "_id", "") + "/" + artykul_id + "_" + numer + "_0");
-		dupsiki = true;
+		odswiez = true;
 		base_game_button.GetComponent<przycisk>().download_panel.SetActive(false);
 		base_game_button.GetComponent<przycisk>().downloading = false;
 	}
@@ -233,9 +233,9 @@ public class BookPanel : MonoBehaviour
 		{
 			byte[] result;
 			result = System.IO.File.ReadAllBytes(Application.persistentDataPath + "/" + folder + "/" + new_name);
-			Texture2D textureblaa = new Texture2D(2, 2, TextureFormat.RGB24, false);
-			textureblaa.LoadImage(result);
-			okladka.sprite = Sprite.Create(textureblaa, new Rect(0, 0, textureblaa.width, textureblaa.height), new Vector2(0, 0));
+			Texture2D tekstura = new Texture2D(2, 2, TextureFormat.RGB24, false);
+			tekstura.LoadImage(result);
+			okladka.sprite = Sprite.Create(tekstura, new Rect(0, 0, tekstura.width, tekstura.height), new Vector2(0, 0));
 			yield break;
 		}
 		using (WWW www = new WWW(the_url))
@@ -243,9 +243,9 @@ public class BookPanel : MonoBehaviour
 			yield return www;
 			if (www.error == null)
 			{
-				Texture2D textureblaa = www.texture;
-				okladka.sprite = Sprite.Create(textureblaa, new Rect(0, 0, textureblaa.width, textureblaa.height), new Vector2(0, 0));
-				System.IO.File.WriteAllBytes(Application.persistentDataPath + "/" + folder + "/" + new_name, textureblaa.EncodeToJPG(75));
+				Texture2D tekstura = www.texture;
+				okladka.sprite = Sprite.Create(tekstura, new Rect(0, 0, tekstura.width, tekstura.height), new Vector2(0, 0));
+				System.IO.File.WriteAllBytes(Application.persistentDataPath + "/" + folder + "/" + new_name, tekstura.EncodeToJPG(75));
 
 			}
 
@@ -259,7 +259,7 @@ public class BookPanel : MonoBehaviour
 			System.IO.Directory.Delete(Application.persistentDataPath + "/bookdata/" + PlayerPrefs.GetString("LID_" + SystemInfo.deviceUniqueIdentifier + "_id", "") + "/" + artykul_id + "_" + numer + "_0", true);
 		}
 		gameObject.GetComponentInParent<main_control>().ksiazki_folders.Remove(Application.persistentDataPath + "/bookdata/" + PlayerPrefs.GetString("LID_" + SystemInfo.deviceUniqueIdentifier + "_id", "") + "/" + artykul_id + "_" + numer + "_0");
-		dupsiki = true;
+		odswiez = true;
 		pob_demo = false;
 		czytaj_demo.gameObject.SetActive(false);
 		usun_demo.gameObject.SetActive(false);
@@ -278,7 +278,7 @@ public class BookPanel : MonoBehaviour
 		}
 		gameObject.GetComponentInParent<main_control>().ksiazki_folders.Remove(Application.persistentDataPath + "/bookdata/" + PlayerPrefs.GetString("LID_" + SystemInfo.deviceUniqueIdentifier + "_id", "") + "/" + artykul_id + "_" + numer + "_1");
 		gameObject.GetComponentInParent<main_control>().ksiazki_folders.Remove(Application.persistentDataPath + "/bookdata/" + PlayerPrefs.GetString("LID_" + SystemInfo.deviceUniqueIdentifier + "_id", "") + "/" + artykul_id + "_" + numer + "_2");
-		dupsiki = true;
+		odswiez = true;
 		pob_lq = false;
 		pob_hq = false;
 		usun.gameObject.SetActive(false);
@@ -366,7 +366,7 @@ public class BookPanel : MonoBehaviour
 				}
 			}
 		}
-		dupsiki = true;
+		odswiez = true;
 		if (pob_hq)
 		{
 			if (base_game_button != null)
@@ -398,13 +398,13 @@ public class BookPanel : MonoBehaviour
 
 	}
 
-	public void SetupBoole(bool a, bool b, bool c, bool d)
+	public void SetupBoole(bool demo, bool lq, bool hq, bool kupione)
 	{
-		pob_demo = a;
-		pob_hq = c;
-		pob_lq = b;
-		posiadane = d;
-		dupsiki = true;
+		pob_demo = demo;
+		pob_hq = hq;
+		pob_lq = lq;
+		posiadane = kupione;
+		odswiez = true;
 	}
 	void FixedUpdate()
 	{
@@ -446,15 +446,15 @@ public class BookPanel : MonoBehaviour
 							{
 								if (a == 0)
 								{
-									pobierz_demo.GetComponentInChildren<download_button>().setProcent((float)(total_pages[a] - pages_left[a]) / ((float)total_pages[a]));
+									pobierz_demo.GetComponentInChildren<download_button>().setProcent((float)(total_pages[a] - pages_left[a]) / total_pages[a]);
 								}
 								else if (a == 1)
 								{
-									pobierz_LQ.GetComponentInChildren<download_button>().setProcent((float)(total_pages[a] - pages_left[a]) / ((float)total_pages[a]));
+									pobierz_LQ.GetComponentInChildren<download_button>().setProcent((float)(total_pages[a] - pages_left[a]) / total_pages[a]);
 								}
 								else
 								{
-									pobierz_hq.GetComponentInChildren<download_button>().setProcent((float)(total_pages[a] - pages_left[a]) / ((float)total_pages[a]));
+									pobierz_hq.GetComponentInChildren<download_button>().setProcent((float)(total_pages[a] - pages_left[a]) / total_pages[a]);
 								}
 
 								if (pages_left[a] - 1 > total_pages[a])
@@ -482,9 +482,9 @@ public class BookPanel : MonoBehaviour
 			{
 				anuluj_download.gameObject.SetActive(false);
 			}
-			if (dupsiki)
+			if (odswiez)
 			{
-				dupsiki = false;
+				odswiez = false;
 				if (posiadane)
 				{
 					kup_teraz.gameObject.SetActive(false);
@@ -895,7 +895,7 @@ public class BookPanel : MonoBehaviour
 	public void SetSet()
 	{
 		posiadane = true;
-		dupsiki = true;
+		odswiez = true;
 	}
 	public void goandjump()
 	{

@@ -18,22 +18,22 @@ public class control_aspect : MonoBehaviour {
 	{
 		if (obiekty32rectransform!= null){
 			float width = obiekty32rectransform.rect.width;
-			float hieght = obiekty32rectransform.rect.height - 32; // -32 bo mam pasek 32 pikselowy na gorze, a robi sie nam wtedy wszystko zbyt wysokie i nie widzi wtedy dojego konca
-			if(last_proporcja != Mathf.Round(10000*width / hieght) || old_aspect_ratio != aspectRatio) {
-				if((width/hieght > 1.3956044f) || ((width > hieght) && mc.twoflag)) {
-					if(width / hieght < 2f*aspectRatio) { 
+			float height = obiekty32rectransform.rect.height - 32; // -32 bo mam pasek 32 pikselowy na gorze, a robi sie nam wtedy wszystko zbyt wysokie i nie widzi wtedy dojego konca
+			if(last_proporcja != Mathf.Round(10000*width / height) || old_aspect_ratio != aspectRatio) {
+				if((width/height > 1.3956044f) || ((width > height) && mc.twoflag)) {
+					if(width / height < 2f*aspectRatio) { 
 						gameObject.GetComponent<RectTransform>().sizeDelta = new Vector2(width*0.5f,width*0.5f/aspectRatio);
 					} else {
-						gameObject.GetComponent<RectTransform>().sizeDelta = new Vector2(hieght*aspectRatio,hieght);
+						gameObject.GetComponent<RectTransform>().sizeDelta = new Vector2(height*aspectRatio,height);
 					}
-				} else if(width / hieght < aspectRatio) {
+				} else if(width / height < aspectRatio) {
 					gameObject.GetComponent<RectTransform>().sizeDelta = new Vector2(width,width/aspectRatio);
 				} else {
-					gameObject.GetComponent<RectTransform>().sizeDelta = new Vector2(hieght*aspectRatio,hieght);
+					gameObject.GetComponent<RectTransform>().sizeDelta = new Vector2(height*aspectRatio,height);
 				}
 				mc.last_proporcja = -1;
 			}
-			last_proporcja = Mathf.Round(10000 * width / hieght);
+			last_proporcja = Mathf.Round(10000 * width / height);
 			old_aspect_ratio = aspectRatio;
 		}
 	}
@@ -43,17 +43,17 @@ public class control_aspect : MonoBehaviour {
 		mc = GetComponentInParent<main_control>();
 		obiekty32rectransform = mc.obiekty[32].GetComponent<RectTransform>();
 		float width = obiekty32rectransform.rect.width;
-		float hieght = obiekty32rectransform.rect.height - 32; // -32 bo mam pasek 32 pikselowy na gorze, a robi sie nam wtedy wszystko zbyt wysokie i nie widzi wtedy dojego konca
-		if((width/hieght > 1.3956044f) || ((width > hieght) && mc.twoflag)) {
-			if(width / hieght < 2f*aspectRatio) { 
+		float height = obiekty32rectransform.rect.height - 32; // -32 bo mam pasek 32 pikselowy na gorze, a robi sie nam wtedy wszystko zbyt wysokie i nie widzi wtedy dojego konca
+		if((width/height > 1.3956044f) || ((width > height) && mc.twoflag)) {
+			if(width / height < 2f*aspectRatio) { 
 				return width*0.5f;
 			} else {
-				return hieght*aspectRatio;
+				return height*aspectRatio;
 			}
-		} else if(width / hieght < aspectRatio) {
+		} else if(width / height < aspectRatio) {
 			return width;
 		} else {
-			return hieght*aspectRatio;
+			return height*aspectRatio;
 		}
 
 	}

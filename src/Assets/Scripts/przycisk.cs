@@ -191,19 +191,19 @@ public class przycisk : MonoBehaviour {
             bool c = false;
             if (mc.downloadList.ContainsKey(link_s + "0") || mc.downloadList.ContainsKey(link_s + "1") || mc.downloadList.ContainsKey(link_s + "2"))
             {
-                int a = 0;
-                int b = 0;
+                int wszystkie = 0;
+                int pozostale = 0;
 
                 for (int i = 0; i < 3; i++)
                 {
                     if (mc.downloadList.ContainsKey(link_s + i.ToString()))
                     {
-                        a = mc.total_pages[link_s + i.ToString()];
-                        b = mc.downloadList[link_s + i.ToString()].Count + 1;
+                        wszystkie = mc.total_pages[link_s + i.ToString()];
+                        pozostale = mc.downloadList[link_s + i.ToString()].Count + 1;
                         i = 3;
                     }
                 }
-                if (a == 0 && b == 0)
+                if (wszystkie == 0 && pozostale == 0)
                 {
                     downloading = false;
                     if (download_panel != null)
@@ -219,7 +219,7 @@ public class przycisk : MonoBehaviour {
                     if (download_panel != null)
                     {
                         download_panel.SetActive(true);
-                        download_panel.GetComponent<RectTransform>().anchorMin = new Vector2(0, ((float)((float)a - (float)b) / (float)a));
+                        download_panel.GetComponent<RectTransform>().anchorMin = new Vector2(0, (float)(wszystkie - pozostale) / wszystkie);
                     }
                 }
             }
@@ -268,7 +268,7 @@ public class przycisk : MonoBehaviour {
                 if (!ikona.gameObject.activeSelf) { ikona.gameObject.SetActive(true); }
                 if (ikona.gameObject.GetComponent<Image>().overrideSprite != ikonadownload)
                 {
-                    ikona.gameObject.GetComponent<Image>().overrideSprite = ikonadownload; ;
+                    ikona.gameObject.GetComponent<Image>().overrideSprite = ikonadownload;
                 }
             }
             else
@@ -278,7 +278,7 @@ public class przycisk : MonoBehaviour {
                     if (!ikona.gameObject.activeSelf) { ikona.gameObject.SetActive(true); }
                     if (ikona.gameObject.GetComponent<Image>().overrideSprite != ikonahq)
                     {
-                        ikona.gameObject.GetComponent<Image>().overrideSprite = ikonahq; ;
+                        ikona.gameObject.GetComponent<Image>().overrideSprite = ikonahq;
                     }
                 }
                 else
@@ -288,7 +288,7 @@ public class przycisk : MonoBehaviour {
                         if (!ikona.gameObject.activeSelf) { ikona.gameObject.SetActive(true); }
                         if (ikona.gameObject.GetComponent<Image>().overrideSprite != ikonalq)
                         {
-                            ikona.gameObject.GetComponent<Image>().overrideSprite = ikonalq; ;
+                            ikona.gameObject.GetComponent<Image>().overrideSprite = ikonalq;
                         }
                     }
                     else
@@ -298,7 +298,7 @@ public class przycisk : MonoBehaviour {
                             if (!ikona.gameObject.activeSelf) { ikona.gameObject.SetActive(true); }
                             if (ikona.gameObject.GetComponent<Image>().overrideSprite != ikonademo)
                             {
-                                ikona.gameObject.GetComponent<Image>().overrideSprite = ikonademo; ;
+                                ikona.gameObject.GetComponent<Image>().overrideSprite = ikonademo;
                             }
                         }
                         else

@@ -401,11 +401,11 @@ public class touch_control: MonoBehaviour
 				g_left.SetActive(false);
 				g_right.SetActive(false);
 			}
-			float panwyp=1.0f;
+			float ile_stron=1.0f;
 			if (width_asp/height_asp>1.395604395f || (width_asp>height_asp && mc.twoflag))
             {
                 if (ss.value>1 && ss.value<ss.maxValue-3){
-                    panwyp=2.0f;
+                    ile_stron=2.0f;
                 }
             }
 			w=Screen.width/skala;
@@ -414,7 +414,7 @@ public class touch_control: MonoBehaviour
 			float c=rt2.GetComponentInChildren<control_aspect>().aspectRatio;
 
 			if (c>1.0f){
-				 float tmpw=skala2*w*panwyp;
+				 float tmpw=skala2*w*ile_stron;
 				 float tmph=skala2*w/c;
 				 float xl=0.0f;
 				 float yl=0.0f;
@@ -438,7 +438,7 @@ public class touch_control: MonoBehaviour
 				}
 			}else{
 				 float tmph=skala2*h;
-				 float tmpw=tmph*c*panwyp;
+				 float tmpw=tmph*c*ile_stron;
 				 float xl=0.0f;
 				 float yl=0.0f;
 				 if (tmpw<w){

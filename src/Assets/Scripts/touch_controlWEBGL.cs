@@ -27,7 +27,7 @@ public class touch_controlWEBGL : MonoBehaviour
     public GameObject g_right;
 
     private int old_przycisk = -1;
-    private int old_kierunek = (-1) - 1;
+    private int old_kierunek = -2;
 
 
     public Button leftklik;
