@@ -2820,7 +2820,7 @@ public class main_control : MonoBehaviour, IStoreListener {
 							GameObject nowyPrzycisk = Instantiate(obiekty[3]);
 							nowyPrzycisk.transform.SetParent(grupa.transform);
 							przycisk p = nowyPrzycisk.GetComponent<przycisk>();
-							p.setDynks();
+							p.setMainScroll();
 							p.link_s = okladkiks[8] + "_" + okladkiks[7] + "_";
 							p.Aktywuj(t, t5, t2, 2, okladkiks[5]);
 							string sciezkaKsiazki = Application.persistentDataPath + "/bookdata/" + PlayerPrefs.GetString("LID_" + SystemInfo.deviceUniqueIdentifier + "_id", "") + "/" + okladkiks[8] + "_" + okladkiks[7];
@@ -3346,7 +3346,7 @@ public class main_control : MonoBehaviour, IStoreListener {
 				GameObject nowyPrzycisk = Instantiate(obiekty[3]);
 				nowyPrzycisk.transform.SetParent(obiekty[4].transform);
 				nowyPrzycisk.GetComponent<przycisk>().Aktywuj(t, t5, t2, 1, "");
-				nowyPrzycisk.GetComponent<przycisk>().setDynks();
+				nowyPrzycisk.GetComponent<przycisk>().setMainScroll();
 				BookList.Add(nowyPrzycisk);
 			}
 		}

@@ -82,7 +82,7 @@ public class przycisk : MonoBehaviour {
         BookOwned = 0;
     }
 
-    public void setDynks()
+    public void setMainScroll()
     {
         gameObject.GetComponent<FixScrollRectWEBGL>().MainScroll=gameObject.GetComponentInParent<ScrollRect>();
     }
