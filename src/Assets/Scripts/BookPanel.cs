@@ -222,9 +222,8 @@ public class BookPanel : MonoBehaviour
 
 	private IEnumerator getImage(string url)
 	{
-		string the_url = url;
 		string folder = "covers";
-		string new_name = Md5Sum(the_url) + ".jpg";
+		string new_name = Md5Sum(url) + ".jpg";
 		if (!Directory.Exists(Application.persistentDataPath + "/" + folder))
 		{
 			Directory.CreateDirectory(Application.persistentDataPath + "/" + folder);
@@ -238,7 +237,7 @@ public class BookPanel : MonoBehaviour
 			okladka.sprite = Sprite.Create(tekstura, new Rect(0, 0, tekstura.width, tekstura.height), new Vector2(0, 0));
 			yield break;
 		}
-		using (WWW www = new WWW(the_url))
+		using (WWW www = new WWW(url))
 		{
 			yield return www;
 			if (www.error == null)

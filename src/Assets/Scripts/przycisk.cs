@@ -449,12 +449,9 @@ public class przycisk : MonoBehaviour {
 
     public IEnumerator getImage()
     {
-        string u = link_okladki;
         Debug.Log(link_okladki);
 
-        string thisImageLoc = Md5Sum(u) + ".jpg";
-
-        using (WWW www = new WWW(u))
+        using (WWW www = new WWW(link_okladki))
         {
             yield return www;
 
