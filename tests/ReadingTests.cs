@@ -74,6 +74,34 @@ public class DownloadTests
     }
 
     [Fact]
+    public void CancellingAnIssueKeepsTheQueuedDownloadOfAnIssueWhoseNumberBeginsWithIt()
+    {
+        using var app = new App(copyData: true);
+        var catalog = Path.Combine(app.data, "catalog.json");
+        File.WriteAllText(catalog, File.ReadAllText(catalog).Replace("\"issues\": [", "\"issues\": [{\"nr\": \"10\", \"title\": \"7\", \"name\": \"Evratia Magazyn #0\", \"description\": \"\", \"price\": \"9.99\", \"rtl\": false, \"demo\": 2}, "));
+        Directory.CreateDirectory(Path.Combine(app.data, "pages", "10"));
+        foreach (var page in Directory.GetFiles(Path.Combine(app.data, "pages", "101"))) File.Copy(page, Path.Combine(app.data, "pages", "10", Path.GetFileName(page)));
+        File.Copy(Path.Combine(app.data, "covers", "101.png"), Path.Combine(app.data, "covers", "10.png"));
+        app.server.Stop();
+        var again = app.NewServer();
+        again.Start();
+        app.LogIn();
+        app.OpenIssue("Evratia Magazyn", "Evratia Magazyn #1");
+        app.Do("click pobierz_demo");
+        app.Do("click pobierz_demo");
+        app.Do("click zamknij");
+        app.Do("click Evratia Magazyn #0");
+        app.Do("click pobierz_demo");
+        app.Do("click anuluj_download");
+        app.Do("click zamknij");
+        app.Do("click Evratia Magazyn #1");
+        app.Do("click pobierz_demo");
+        app.Until(() => app.Shown("czytaj_demo"));
+        Player.Frames(5);
+        again.Stop();
+    }
+
+    [Fact]
     public void AnUnfinishedDownloadResumesAfterTheNextLogin()
     {
         using var app = new App();
@@ -85,6 +113,24 @@ public class DownloadTests
         app.Until(() => app.Pages("7_101_0").Length == 2);
         app.Until(() => !File.Exists(Path.Combine(app.dataPath, "bookdata", "1001", "7_101_0.dwnl")));
         Assert.Empty(Player.exceptions);
+    }
+
+    [Fact]
+    public void ADownloadLeftQueuedAtLogOffGoesOnAfterLoggingInAgain()
+    {
+        using var app = new App();
+        app.server.Pay("anna", "101");
+        app.LogIn();
+        app.OpenIssue("Evratia Magazyn", "Evratia Magazyn #1");
+        app.Do("click pobierz_LQ");
+        app.Do("click zamknij");
+        app.Do("click uzytkownik");
+        app.Until(() => app.Pages("7_101_1").Length == 1);
+        app.Do("click wyloguj");
+        Player.Frames(50);
+        app.LogIn();
+        app.Until(() => app.Pages("7_101_1").Length == 4);
+        Player.Frames(5);
     }
 
     [Fact]

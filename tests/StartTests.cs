@@ -27,6 +27,8 @@ public class StartTests
         System.IO.File.WriteAllBytes(System.IO.Path.Combine(folder, "01.png"), new byte[5000]);
         app.Start(1);
         Assert.True(app.Shown("zajety") && app.Shown("skanowanie"));
+        Player.Frames(1);
+        Assert.Equal("Do końca ładowania plików pozostało: 1s.", app.Text("skanowanie_tekst"));
         Player.Frames(2);
         Assert.False(app.Shown("zajety") || app.Shown("skanowanie"));
         Assert.Single(System.IO.Directory.GetFiles(app.dataPath, "*.d1"));

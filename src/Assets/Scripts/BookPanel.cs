@@ -167,7 +167,7 @@ public class BookPanel : MonoBehaviour
 			mc.kolejka_sciagniec.Clear();
 			for (int i = 0; i < pozycje.Length; i++)
 			{
-				if (!(pozycje[i].StartsWith(artykul_id + "_" + numer)))
+				if (!(pozycje[i].StartsWith(artykul_id + "_" + numer + "_")))
 				{
 					mc.kolejka_sciagniec.Enqueue(pozycje[i]);
 				}
@@ -951,6 +951,7 @@ public class BookPanel : MonoBehaviour
 		// hash bytes
 		MD5CryptoServiceProvider md5 = new MD5CryptoServiceProvider();
 		byte[] hashBytes = md5.ComputeHash(bytes);
+		md5.Dispose();
 
 		// Convert the hash bytes to a string (base 16)
 		string hashString = "";

@@ -1128,7 +1128,10 @@ public class main_control : MonoBehaviour, IStoreListener {
 					else
 					{
 					error = "Błąd systemu logowania.";
+					download_clean = true;
 					}
+				} else {
+					download_clean = true;
 				}
 			}
 	}
@@ -1834,6 +1837,7 @@ public class main_control : MonoBehaviour, IStoreListener {
 						} catch (IOException) {
 							handleErrors("Brak miejsca na dysku", true);
 						}
+						yield return 0;
 					}
 				}
 				obiekty[19].SetActive(false);
@@ -3243,6 +3247,7 @@ public class main_control : MonoBehaviour, IStoreListener {
 		System.Security.Cryptography.MD5CryptoServiceProvider md5 =
 			new System.Security.Cryptography.MD5CryptoServiceProvider();
 		byte[] hashBytes = md5.ComputeHash(bytes);
+		md5.Dispose();
 
 		string hashString = "";
 

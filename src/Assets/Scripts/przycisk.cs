@@ -571,6 +571,7 @@ public class przycisk : MonoBehaviour {
            // hash bytes
            System.Security.Cryptography.MD5CryptoServiceProvider md5 = new System.Security.Cryptography.MD5CryptoServiceProvider();
         byte[] hashBytes = md5.ComputeHash(bytes);
+        md5.Dispose();
 
             // Convert the hash bytes to a string (base 16)
             string hashString = "";

@@ -139,7 +139,7 @@ public class touch_controlWEBGL : MonoBehaviour
             if (((Input.touchCount > 0)) && !mc.touchobstructed)
             {
 
-                if ((!stop_touch_count) || (!(lockswipe > 0f)))
+                if (!stop_touch_count)
                 {
                     touch_done = false;
                     if (Input.touchCount == 2)
